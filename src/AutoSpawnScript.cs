@@ -129,6 +129,9 @@ public class AutoSpawnScript : MonoBehaviour {
                     mainCamera.transform.position = new Vector3(cameraPosition.x, cameraPosition.y, mainCamera.transform.position.z);
                 }
             }
+
+            // L'écran noir d'une porte s'enlève une fois la salle placée
+            script.blackScreenCamera.enabled = false;
         }
     }
 

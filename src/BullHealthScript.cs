@@ -26,10 +26,9 @@ public class BullHealthScript : HealthBehaviour
             foreach (DeathEventTrigger trigger in triggers)
             {
                 trigger.Trigger();
-                // This sits inside the loop, so with no DeathEventTrigger the group is never
-                // destroyed, and with several the destroy is requested once per trigger.
-                Destroy(gameObject.transform.parent.gameObject);
             }
+            // The group is removed once, whatever the number of triggers.
+            Destroy(gameObject.transform.parent.gameObject);
         }
 
     }

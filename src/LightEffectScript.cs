@@ -59,8 +59,7 @@ public class LightEffectScript : MonoBehaviour
             {
                 progress = 1.0f - progress;
             }
-            // npcs is assigned only when leaving yellow light, so it must be set before a fade
-            // runs over it.
+            // npcs is assigned whenever a fade starts, entering or leaving yellow light.
             foreach (SpriteRenderer npc in npcs)
             {
                 npc.color = new Color(npc.color.r, npc.color.g, npc.color.b, progress);
@@ -118,10 +117,10 @@ public class LightEffectScript : MonoBehaviour
             if (isAffectedByYellowLight && isInYellowLight != isInYellowLightNext)
             {
                 startTime = Time.time;      // début de la transition
+                npcs = data.npcsRenderer;
                 if (! isInYellowLightNext)      // si out = ennemi visible
                 {
                     Camera.main.GetComponent<CameraScript>().SetEnnemyVisible(true);
-                    npcs = data.npcsRenderer;
                 }
             }
             // création d'une coroutine pour entrer et sortir de la lumière rouge pour recevoir des dégâts

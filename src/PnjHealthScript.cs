@@ -39,8 +39,32 @@ public class PnjHealthScript : HealthBehaviour
 		}
 	}
 
+	// Le PNJ actif est listé pour les effets de la lumière jaune
+	private void OnEnable()
+	{
+		SharedData data = SharedData.GetInstance();
+		if (data != null)
+		{
+			foreach (SpriteRenderer sprite in GetComponentsInChildren<SpriteRenderer>())
+			{
+				if (!data.npcsRenderer.Contains(sprite))
+				{
+					data.npcsRenderer.Add(sprite);
+				}
+			}
+		}
+	}
+
 	private void OnDisable()
 	{
+		SharedData data = SharedData.GetInstance();
+		if (data != null)
+		{
+			foreach (SpriteRenderer sprite in GetComponentsInChildren<SpriteRenderer>(true))
+			{
+				data.npcsRenderer.Remove(sprite);
+			}
+		}
 		// Only reacts when this object itself was deactivated, not when a parent was, and treats
 		// that as the end of the death.
 		if (!gameObject.activeSelf)

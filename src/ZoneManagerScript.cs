@@ -51,11 +51,21 @@ public class ZoneManagerScript : MonoBehaviour {
         }
 
         // Charge les scènes
+        SceneManager.sceneLoaded += OnSceneLoaded;
         foreach (string scene in scenesName) {
             // All zone scenes load additively at once; each reports back through AddScene when
             // loaded.
             SceneManager.LoadSceneAsync(scene, LoadSceneMode.Additive);
         }
+    }
+
+    // Le moteur signale chaque scène chargée
+    private void OnSceneLoaded(Scene scene, LoadSceneMode mode) {
+        AddScene(scene);
+    }
+
+    void OnDestroy() {
+        SceneManager.sceneLoaded -= OnSceneLoaded;
     }
 
     // Ajoute une zone à la liste
