@@ -121,15 +121,14 @@ public static class Scenes
         root.AddComponent<CameraScript>().mapSize = new Vector2(ROOM_WIDTH, ROOM_HEIGHT);
         Solid(root, "Sol", ROOM_WIDTH / 2, 0.5f, ROOM_WIDTH + 2, 1f);
         Solid(root, "MurGauche", -0.5f, 8f, 1f, 8f);
-        RoomMap(room);
+        RoomMap(root, room);
         return root;
     }
 
     // Carte de la salle, au centre de la salle, couverte de tuiles tant qu'elle n'est pas explorée
-    public static RoomMapScript RoomMap(string room)
+    public static RoomMapScript RoomMap(GameObject root, string room)
     {
-        GameObject map = new GameObject(room);
-        map.transform.position = new Vector3(ROOM_WIDTH / 2, ROOM_HEIGHT / 2, 0);
+        GameObject map = Prefabs.Child(root, room, new Vector3(ROOM_WIDTH / 2, ROOM_HEIGHT / 2, 0));
         GameObject inside = Prefabs.Child(map, "interieur", Vector3.zero);
         inside.AddComponent<SpriteRenderer>().sprite = Prefabs.Blank(ROOM_WIDTH, ROOM_HEIGHT);
         return map.AddComponent<RoomMapScript>();
