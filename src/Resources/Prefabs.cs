@@ -113,6 +113,9 @@ public static class Prefabs
     private static AnimatorController PlayerController()
     {
         AnimatorController controller = new AnimatorController();
+        // État d'entrée : distAttType à -1 hors tir (sa valeur par défaut), sinon 0 lancerait un tir vers le bas
+        controller.AddState("entree", 0f).behaviours.Add(new DistAttackBehaviour());
+        controller.AddTransition("entree", "idle");
         controller.AddState("idle", 1f, true);
         controller.AddState("walk", 0.6f, true).behaviours.Add(new PlayerWalkBehaviour { walkSound = new AudioClip("pas") });
         controller.AddState("crouch", 1f, true);
