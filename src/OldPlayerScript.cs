@@ -197,6 +197,7 @@ public class OldPlayerScript : MonoBehaviour
 
         Bounds bounds = GetComponent<Collider2D>().bounds;
         GroundedVerification(bounds);
+        WallVerification(bounds);
 
         // Cleared after each physics step so input from Update applies only once.
         movement = new Vector2(0, 0);

@@ -335,4 +335,231 @@ public class PlayerTests : GameTest
         Host.RunFrames(250);
         Assert.Equal(16, health.hp);
     }
+
+    [Fact]
+    public void Lights_ConeAngleAndBlockingAmbientAndRayOwnCollider()
+    {
+        ConeLightScript cone = null;
+        AmbientLightScript ambient = null;
+        RayLightScript ray = null;
+        GameObject player = Spawn(root =>
+        {
+            cone = Cone(root, 0, 3f);
+            Enemy(root, 3f, 4f);
+            ambient = Light<AmbientLightScript>(root, 0, 20f, 1.3f);
+            ray = ambient.gameObject.AddComponent<RayLightScript>();
+            Prefabs.Box(ambient.gameObject, 1f, 0.4f, true);
+        });
+        Assert.True(cone.IsTargetInLight(player.transform));   // un ennemi ne fait pas d'ombre
+        player.transform.position = new Vector3(6.5f, 1.7f, 0);
+        Assert.False(cone.IsTargetInLight(player.transform));  // 29° > 20°
+        player.transform.position = new Vector3(3f, 1.7f, 0);
+        Scenes.Solid(GameObject.FindWithTag("RoomRoot"), "Toit", 3f, 5f, 2f, 0.5f);
+        Assert.False(cone.IsTargetInLight(player.transform));
+
+        // Sous sa propre boîte les deux sont allumées ; sans rien touché seule l'ambiante l'est
+        player.transform.position = new Vector3(20f, 1.7f, 0);
+        ambient.length = ray.length = 2f;
+        Assert.True(ambient.IsTargetInLight(player.transform) && ray.IsTargetInLight(player.transform));
+        ambient.length = ray.length = 0.1f;
+        Assert.True(ambient.IsTargetInLight(player.transform));
+        Assert.False(ray.IsTargetInLight(player.transform));
+        player.transform.position = new Vector3(25f, 1.7f, 0);
+        ambient.length = ray.length = 2f;
+        Assert.False(ambient.IsTargetInLight(player.transform) || ray.IsTargetInLight(player.transform));
+    }
+
+    [Fact]
+    public void Camera_FollowsInsideRoomBoundsAndStaysAloneAcrossRooms()
+    {
+        StartNewGame();
+        Camera camera = Camera.main;
+        float half = 5f * 1920 / 1080;
+        Assert.Equal(new Vector2(half, 5f), (Vector2)camera.transform.position);   // bord gauche et sol
+        Program.Play("right:120");
+        Assert.Equal(Player().transform.position.x, camera.transform.position.x, 3);
+        Program.Play("right:100");
+        Assert.Equal(36f - half, camera.transform.position.x, 3);   // bord droit
+        Program.Play("right:100");
+        Assert.Equal("Salle2", SharedData.GetInstance().GetTrueSceneName());
+        Assert.Single(GameObject.FindGameObjectsWithTag("MainCamera"));
+        Assert.Equal(half, camera.transform.position.x, 3);
+
+        CameraScript script = camera.GetComponent<CameraScript>();
+        script.SwitchDebugVisible();
+        Assert.Equal(0, camera.cullingMask & LayerMask.GetMask("Debug"));
+        script.SwitchReleaseVisible();
+        script.SwitchReleaseVisible();
+        Assert.NotEqual(0, camera.cullingMask & LayerMask.GetMask("Release"));
+        script.SetEnnemyVisible(false);
+        Assert.Equal(0, camera.cullingMask & LayerMask.GetMask("Enemy"));
+    }
+
+    // Ancien contrôleur, construit comme le prefab construit le Pharaon
+    private static GameObject OldPlayer(Action<GameObject> add)
+    {
+        GameObject player = null;
+        Room("Vieux", () =>
+        {
+            GameObject root = new GameObject("Salle");
+            Scenes.Solid(root, "Sol", 18f, 0.5f, 38f, 1f);
+            Scenes.Solid(root, "Mur", 8.5f, 6f, 1f, 10f);
+            player = new GameObject("Pharaon");
+            player.tag = "Player";
+            player.layer = Prefabs.PLAYER_LAYER;
+            player.transform.position = new Vector3(3f, 1.7f, 0);
+            player.AddComponent<Rigidbody2D>().gravityScale = 3f;
+            Prefabs.Box(player, 1f, 1.4f, false);
+            Prefabs.Box(Prefabs.Child(player, "Attaque", new Vector3(0.8f, 0.15f, 0)), 0.8f, 0.8f, true).gameObject.AddComponent<AttackScript>().gameObject.SetActive(false);
+            AnimatorController controller = new AnimatorController();
+            controller.AddState("idle", 1f, true);
+            controller.AddState("glisse", 0.5f);
+            controller.AddTransition(null, "glisse", AnimatorCondition.Trigger("glisse"));
+            player.AddComponent<Animator>().controller = controller;
+            add(player);
+        });
+        Host.RunFrames(3);
+        return player;
+    }
+
+    // Contre le mur à droite, saut puis saut mural : repoussé à gauche, commande bloquée 10 pas
+    private static void WallJump(GameObject player, string jump)
+    {
+        Rigidbody2D body = player.GetComponent<Rigidbody2D>();
+        Input.SetAxis("Horizontal", 1);
+        Host.RunFrames(60);
+        Assert.Equal(7.5f, player.transform.position.x, 2);
+        Hold(jump, 10);
+        Host.RunFrames(2);
+        Hold(jump, 1);
+        Input.SetAxis("Horizontal", 0);
+        Host.RunFrames(5);
+        Assert.Equal(-6f, body.velocity.x, 2);
+        Assert.True(player.transform.right.x < 0);
+        Host.RunFrames(6);
+        Input.SetAxis("Horizontal", 1);
+        Host.RunFrames(2);
+        Assert.Equal(6f, body.velocity.x, 2);
+        Input.SetAxis("Horizontal", 0);
+    }
+
+    [Fact]
+    public void OldPlayerScript_WalksJumpsAttacksPausesAndWallJumps()
+    {
+        OldPlayerScript script = null;
+        GameObject player = OldPlayer(p =>
+        {
+            script = p.AddComponent<OldPlayerScript>();
+            script.speed = new Vector2(6f, 6f);
+            script.jumpForce = 12f;
+            script.doubleJumpForce = 9f;
+            script.wallJumpForce = 10f;
+        });
+        Rigidbody2D body = player.GetComponent<Rigidbody2D>();
+        Input.SetAxis("Horizontal", 0.01f);
+        Host.RunFrames(5);
+        Assert.Equal(3f, player.transform.position.x, 3);
+        Hold("Jump", 25);
+        Host.RunFrame();
+        Assert.True(player.transform.position.y > 3.5f && body.velocity.y < 0);
+        Hold("Jump", 1);
+        Host.RunFrame();
+        Assert.InRange(body.velocity.y, 8f, 9f);
+        Host.RunFrames(60);
+
+        Input.SetButton("Fire1", true);
+        Host.RunFrame();
+        Assert.True(player.transform.Find("Attaque").gameObject.activeSelf);
+        Hold("Fire1", 0);
+        Host.RunFrame();
+        Assert.False(player.transform.Find("Attaque").gameObject.activeSelf);
+
+        WallJump(player, "Jump");
+
+        Hold("Cancel", 1);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.NotNull(GameObject.FindWithTag("PauseLayout"));
+        Hold("Cancel", 1);
+        Host.RunFrame();
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
+    public void PlayerScriptAlt_WalksJumpsOnFire1SlidesAndWallJumps()
+    {
+        GameObject player = OldPlayer(p =>
+        {
+            p.AddComponent<MyMoveScript>();
+            PlayerScriptAlt script = p.AddComponent<PlayerScriptAlt>();
+            script.speed = new Vector2(6f, 6f);
+            script.jumpForce = 12f;
+            script.doubleJumpForce = 9f;
+            script.wallJumpForce = 10f;
+        });
+        Rigidbody2D body = player.GetComponent<Rigidbody2D>();
+        Input.SetAxis("Vertical", -1);
+        Hold("Fire1", 1);
+        Host.RunFrame();
+        Assert.Equal("glisse", player.GetComponent<Animator>().currentStateName);
+        Input.SetAxis("Vertical", 0);
+
+        Hold("Jump", 1);
+        Hold("Fire1", 1);
+        Host.RunFrame();
+        Assert.InRange(body.velocity.y, 11f, 12f);
+        Host.RunFrames(25);
+        Hold("Fire1", 1);
+        Host.RunFrame();
+        Assert.InRange(body.velocity.y, 8f, 9f);
+        Host.RunFrames(60);
+
+        WallJump(player, "Fire1");
+    }
+
+    [Fact]
+    public void SmallMovers_MoveBarResizesTimeTextShowsHms()
+    {
+        GameObject mover = null, shot = null, bar = null, text = null;
+        SaveData.getInstance().gameTime = 3725;
+        Room("Petits", () =>
+        {
+            mover = new GameObject("Mobile");
+            mover.AddComponent<Rigidbody2D>().gravityScale = 0;
+            mover.AddComponent<MoveScript>();
+            shot = new GameObject("Tir");
+            shot.AddComponent<Rigidbody2D>().gravityScale = 0;
+            StraightMoveScript straight = shot.AddComponent<StraightMoveScript>();
+            straight.direction = new Vector2(0, 0.5f);
+            bar = Prefabs.Child(new GameObject("Vie"), "Barre", new Vector3(1f, 0, 0));
+            bar.AddComponent<LifeBarScript>();
+            text = new GameObject("Temps");
+            text.AddComponent<Text>();
+            text.AddComponent<TimeTextScript>();
+        });
+        Host.RunFrames(50);
+        Assert.Equal(-9.8f, mover.transform.position.x, 1);
+        Assert.Equal(5f, shot.transform.position.y, 1);
+        bar.GetComponent<LifeBarScript>().UpdateSize(0.25f);
+        Assert.Equal(0.25f, bar.transform.localScale.x);
+        Assert.Equal(0.25f, bar.transform.localPosition.x);
+        Assert.Equal("01:02:05", text.GetComponent<Text>().text);
+    }
+
+    [Fact]
+    public void CollDetector_FirstGroundRayWithin002WinsWallTakesClosest()
+    {
+        Room("Rayons", () =>
+        {
+            Prefabs.Box(Prefabs.Child(new GameObject("A"), "Centre", new Vector3(0, -0.6f, 0)), 0.2f, 0.17f, false);
+            Prefabs.Box(Prefabs.Child(new GameObject("B"), "Coin", new Vector3(-0.3f, -0.6f, 0)), 0.2f, 0.19f, false);
+            Prefabs.Box(Prefabs.Child(new GameObject("C"), "Haut", new Vector3(1.0f, 0.2f, 0)), 0.2f, 0.1f, false);
+            Prefabs.Box(Prefabs.Child(new GameObject("D"), "Milieu", new Vector3(1.2f, 0f, 0)), 0.2f, 0.1f, false);
+        });
+        Bounds bounds = new Bounds(Vector3.zero, new Vector3(1f, 1f, 0));
+        Assert.Equal("Centre", CollDetector.hitBottom(Vector2.zero, bounds).collider.name);    // 0.015 avant 0.005
+        Assert.Equal("Coin", CollDetector.hitBottom(new Vector2(0, 0.01f), bounds).collider.name);  // centre à 0.025
+        Assert.Null(CollDetector.hitBottom(new Vector2(0, 0.02f), bounds).collider);
+        Assert.Equal("Haut", CollDetector.hitWall(Vector2.zero, bounds, 1f, true).collider.name);
+        Assert.Null(CollDetector.hitWall(Vector2.zero, bounds, 1f, false).collider);
+    }
 }

@@ -247,7 +247,8 @@ namespace UnityEngine
         // Clips [t0, t1] to the part of the ray inside [min, max] on one axis.
         private static bool Slab(float o, float d, float min, float max, ref float t0, ref float t1)
         {
-            if (Math.Abs(d) < 1e-12f) return o >= min && o <= max;
+            // A ray along a face does not hit the box (in Unity a body rests a contact offset away from it)
+            if (Math.Abs(d) < 1e-12f) return o > min && o < max;
             float a = (min - o) / d, b = (max - o) / d;
             if (a > b) { float s = a; a = b; b = s; }
             if (a > t0) t0 = a;
