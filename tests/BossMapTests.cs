@@ -129,4 +129,138 @@ public class BossMapTests : GameTest
         Assert.Contains(GameEvent.demoBullDoorOpen, SaveData.getInstance().events);
         Assert.Equal("theme_salles", GameObject.Find("AudioManager").GetComponent<AudioSource>().clip.name);
     }
+
+    // ---------------------------------------------------------------- second boss
+
+    // Salle du second boss : RoomRoot de l'exemple et un BossSpawner avec sa musique
+    private static BossSpawner Boss2Room()
+    {
+        BossSpawner spawner = null;
+        Room("SalleBoss2", () =>
+        {
+            GameObject root = Scenes.RoomRoot("SalleBoss2", new AudioClip("theme_salles", 90f));
+            spawner = Prefabs.Child(root, "Boss2Spawner", Vector3.zero).AddComponent<BossSpawner>();
+            spawner.bossPrefab = Host.Prefab(Boss2);
+            spawner.bossMusic = Scenes.Music(spawner.gameObject, new AudioClip("theme_boss2", 60f));
+        });
+        Host.RunFrame();
+        return spawner;
+    }
+
+    // Boss2 (animateur de mort) > Corps (santé, explosion), ElecBall > Pattern P1/P2, Phase2 > 3 points faibles
+    private static GameObject Boss2()
+    {
+        GameObject boss = new GameObject("Boss2");
+        boss.transform.position = new Vector3(26f, 5f, 0);
+        AnimatorController c = new AnimatorController();
+        c.AddState("combat", 1f, true);
+        c.AddState("mort", 1f);
+        c.AddTransition(null, "mort", AnimatorCondition.Trigger("death"));
+        boss.AddComponent<Animator>().controller = c;
+
+        GameObject body = Prefabs.Child(boss, "Corps", Vector3.zero);
+        body.tag = "Enemy";
+        body.layer = Prefabs.ENEMY_LAYER;
+        Prefabs.Box(body, 3f, 3f, false);
+        body.AddComponent<SpriteRenderer>().sprite = Prefabs.Blank(3f, 3f);
+        body.AddComponent<AudioSource>();
+        body.AddComponent<Boss2HealthScript>().maxHp = 6;
+        Prefabs.Child(body, "Explosion", Vector3.zero).AddComponent<ObjectExplosionScript>().enabled = false;
+
+        GameObject ball = Prefabs.Child(boss, "ElecBall", new Vector3(-3f, 0, 0));
+        Pattern(ball, "Pattern P1").enabled = true;
+        Pattern(ball, "Pattern P2").enabled = false;
+
+        GameObject phase2 = Prefabs.Child(boss, "Phase2", Vector3.zero);
+        Boss2Phase2Script script = phase2.AddComponent<Boss2Phase2Script>();
+        script.gameEvent = GameEvent.demoDefeatBoss2;
+        script.frequency = 2f;
+        script.enabled = false;
+        for (int i = 0; i < 3; i++)
+        {
+            GameObject weak = Prefabs.Child(phase2, "PointFaible" + i, new Vector3(2f * i - 2f, -2f, 0));
+            weak.tag = "Enemy";
+            Prefabs.Box(weak, 1f, 1f, false);
+            weak.AddComponent<WeakPointHealthScript>().maxHp = 2;
+            weak.SetActive(false);
+        }
+        boss.SetActive(false);
+        return boss;
+    }
+
+    // Tirs visés : 1 s après l'activation, puis toutes les 2 s, 0.5 + 1 s de tirs toutes les 0.25 s
+    private static PatternManager Pattern(GameObject ball, string name)
+    {
+        GameObject obj = Prefabs.Child(ball, name, Vector3.zero);
+        PatternManager manager = obj.AddComponent<PatternManager>();
+        manager.offset = 1f;
+        PlayerTargetedShotPattern shots = obj.AddComponent<PlayerTargetedShotPattern>();
+        shots.bulletPrefab = Host.Prefab(Bullet);
+        shots.duration = 1f;
+        shots.frequency = 0.25f;
+        shots.bulletSpeed = 5f;
+        shots.callFrequency = 2f;
+        return manager;
+    }
+
+    private static GameObject Bullet()
+    {
+        GameObject bullet = new GameObject("BouleElec");
+        Rigidbody2D body = bullet.AddComponent<Rigidbody2D>();
+        body.isKinematic = true;
+        body.gravityScale = 0;
+        Prefabs.Box(bullet, 0.4f, 0.4f, true);
+        bullet.AddComponent<AttackScript>().damage = 2;
+        bullet.AddComponent<StraightMoveScript>();
+        return bullet;
+    }
+
+    private static string Music()
+    {
+        AudioSource source = GameObject.Find("AudioManager").GetComponent<AudioSource>();
+        return source.isPlaying ? source.clip.name : null;
+    }
+
+    [Fact]
+    public void SecondBossFightsInTwoPhasesUntilTheWinScreen()
+    {
+        BossSpawner spawner = Boss2Room();
+        Transform boss = spawner.transform.GetChild(0);
+        Transform p1 = boss.Find("ElecBall").Find("Pattern P1");
+        Transform phase2 = boss.Find("Phase2");
+        Assert.Equal(new Vector3(26f, 5f, 0), boss.position);
+        Host.RunFrames(200);
+        Assert.Equal("theme_boss2", Music());
+
+        // la barre de vie attend l'intro ; les tirs visés partent déjà
+        Assert.Null(GameObject.Find("BossLifeUI(Clone)"));
+        Assert.True(p1.childCount > 0);
+        SaveData.setTrigger(GameEvent.demoStartBoss2, true, spawner.gameObject.scene);
+        Host.RunFrame();
+        Assert.NotNull(GameObject.Find("BossLifeUI(Clone)"));
+
+        // défaite de la phase 1 : gris, tirs arrêtés, explosion puis phase 2
+        Boss2HealthScript health = boss.GetComponentInChildren<Boss2HealthScript>();
+        health.Damage(6, Player());
+        Assert.Equal(0.625f, health.GetComponent<SpriteRenderer>().color.r);
+        Assert.False(p1.GetComponent<PatternManager>().enabled);
+        Host.RunFrames(60);
+        Assert.True(phase2.GetComponent<Boss2Phase2Script>().enabled);
+        Assert.True(boss.Find("ElecBall").Find("Pattern P2").GetComponent<PatternManager>().enabled);
+
+        // points faibles un à la fois ; tous brisés : le boss meurt et l'écran de victoire s'affiche
+        for (int broken = 0; broken < 3; broken++)
+        {
+            List<WeakPointHealthScript> shown = phase2.GetComponentsInChildren<WeakPointHealthScript>().ToList();
+            Assert.Single(shown);
+            shown[0].Damage(2, Player());
+            Host.RunFrames(2);
+        }
+        Host.RunFrames(60);
+        Assert.True(boss == null);
+        Assert.NotNull(GameObject.Find("WinLayout(Clone)"));
+        Assert.Equal(0, Time.timeScale);
+        Assert.Contains(GameEvent.demoDefeatBoss2, SaveData.getInstance().events);
+        Assert.DoesNotContain(GameEvent.demoStartBoss2, SaveData.getInstance().events);
+    }
 }
