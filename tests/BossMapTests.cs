@@ -263,4 +263,32 @@ public class BossMapTests : GameTest
         Assert.Contains(GameEvent.demoDefeatBoss2, SaveData.getInstance().events);
         Assert.DoesNotContain(GameEvent.demoStartBoss2, SaveData.getInstance().events);
     }
+
+    // ---------------------------------------------------------------- carte
+
+    private static int Tiles(RoomMapScript map)
+    {
+        return map.GetComponentsInChildren<SpriteRenderer>(true).Count(r => r.name == "DepthMask(Clone)");
+    }
+
+    [Fact]
+    public void ExploringRoomsClearsTheirMapTiles()
+    {
+        StartNewGame();
+        RoomMapScript map = SharedData.GetCurrentRoomMapScript();
+        GameObject nextMap = UnityEngine.SceneManagement.SceneManager.GetSceneByName("Salle2").GetRootGameObjects().First(o => o.name == "Salle2");
+        Assert.Equal("Salle1", map.name);
+        Assert.False(nextMap.activeSelf);
+        // 9 x 3 tuiles de 4 unités ; la vue de départ (x 0 à 17.8) en a retiré 5 colonnes
+        Assert.Equal(12, Tiles(map));
+        Assert.Equal(15, SaveData.getInstance().rooms["Salle1"].cases.Count);
+
+        // traversée de la salle : tout est dévoilé, et la carte de Salle2 apparaît, couverte
+        Program.Play("right:300");
+        Assert.Equal("Salle2", SharedData.GetCurrentRoomMapScript().name);
+        Assert.Equal(0, Tiles(map));
+        Assert.True(SaveData.getInstance().rooms["Salle1"].exploree);
+        Assert.True(nextMap.activeSelf);
+        Assert.Equal(12, Tiles(nextMap.GetComponent<RoomMapScript>()));
+    }
 }
