@@ -51,6 +51,7 @@ public class BossMapTests : GameTest
         Prefabs.Box(kick, 1f, 1f, true);
         kick.AddComponent<AttackScript>().damage = 4;
         kick.SetActive(false);
+        Prefabs.Child(root, "Lave", Vector3.zero).tag = "BullAOE";
         Prefabs.Child(obj, "Explosion", Vector3.zero).AddComponent<ObjectExplosionScript>().enabled = false;
 
         BullScript bull = obj.AddComponent<BullScript>();
@@ -110,9 +111,12 @@ public class BossMapTests : GameTest
 
         // course d'ouverture puis souffle de feu qui s'étend vers la gauche et brûle le joueur
         Host.RunFrames(620);
-        Assert.Equal(14f, bull.transform.localPosition.x, 0);
+        Assert.Equal(14.2f, bull.transform.localPosition.x, 2);
         List<float> flames = Flames().Select(f => f.transform.localPosition.x).ToList();
-        Assert.True(flames.Count >= 10 && flames.Min() >= 0.25f && flames.Min() < 1.05f, string.Join(" ", flames));
+        // de 14.2 - 3.8 = 10.4 par pas de 0.8, jusqu'à 0.8 : la suivante passerait sous xMin (0.25)
+        Assert.Equal(13, flames.Count);
+        Assert.Equal(10.4f, flames.Max(), 2);
+        Assert.Equal(0.8f, flames.Min(), 2);
         Assert.True(player.hp < 30);
 
         // le joueur va frapper le taureau deux fois
@@ -123,11 +127,63 @@ public class BossMapTests : GameTest
         GameObject group = bull.transform.parent.gameObject;
         Assert.Null(GameObject.Find("BossLifeUI(Clone)"));
         Assert.Equal("mort", group.GetComponent<Animator>().currentStateName);
-        Host.RunFrames(60);
+        Assert.True(GameObject.FindWithTag("BullAOE") == null);
+        // l'explosion dure 1 s, puis les événements de mort et le groupe retiré
+        Assert.True(group != null);
+        Assert.Empty(SaveData.getInstance().events);
+        Host.RunFrames(40);
         Assert.True(group == null);
         Assert.Contains(GameEvent.demoDefeatBoss1, SaveData.getInstance().events);
         Assert.Contains(GameEvent.demoBullDoorOpen, SaveData.getInstance().events);
         Assert.Equal("theme_salles", GameObject.Find("AudioManager").GetComponent<AudioSource>().clip.name);
+    }
+
+    // Etats successifs de l'animateur pendant n images
+    private static List<string> States(Animator animator, int frames, List<string> states = null)
+    {
+        states = states ?? new List<string> { animator.currentStateName };
+        for (int i = 0; i < frames; i++)
+        {
+            Host.RunFrame();
+            if (states.Last() != animator.currentStateName) states.Add(animator.currentStateName);
+        }
+        return states;
+    }
+
+    [Fact]
+    public void BullRunsFirstThenAttacksByRange()
+    {
+        BullScript bull = BullRoom();
+        Animator animator = bull.GetComponent<Animator>();
+        // 2 s : course d'ouverture ; 5 s plus tard, joueur loin : souffle
+        List<string> states = States(animator, 420);
+        Assert.Equal(new[] { "idle", "run", "idle", "fireBreath" }, states);
+        // joueur proche (à gauche) : coup de sabot et souffle alternent
+        Player().transform.position = new Vector3(12f, 1.7f, 0);
+        States(animator, 930, states);
+        Assert.Equal(new[] { "idle", "run", "idle", "fireBreath", "idle", "hoofKick", "idle", "fireBreath", "idle", "hoofKick" }, states);
+    }
+
+    [Fact]
+    public void PlayerFarRightStartsTheJumpCycle()
+    {
+        BullScript bull = BullRoom();
+        Host.RunFrames(160);
+        Player().transform.position = new Vector3(30f, 1.7f, 0);
+        List<int> cycle = new List<int> { bull.jumpState };
+        float top = 0;
+        int flight = 0;
+        for (int i = 0; i < 1200 && cycle.Count < 7; i++)
+        {
+            Host.RunFrame();
+            if (cycle.Last() != bull.jumpState) cycle.Add(bull.jumpState);
+            if (!bull.grounded && cycle.Count == 2) flight++;
+            if (cycle.Count == 2) top = Mathf.Max(top, bull.transform.localPosition.y);
+        }
+        Assert.Equal(new[] { 0, 1, 2, 3, 4, 0, 1 }, cycle);
+        // saut parabolique de 14 à 24 : 6 de haut à mi-parcours, 40/speed = 4 s
+        Assert.Equal(8f, top, 1);
+        Assert.InRange(flight, 200, 202);
     }
 
     // ---------------------------------------------------------------- second boss
