@@ -320,6 +320,85 @@ public class BossMapTests : GameTest
         Assert.DoesNotContain(GameEvent.demoStartBoss2, SaveData.getInstance().events);
     }
 
+    // Phase 1 vaincue, puis les trois points faibles brisés
+    private static void Defeat(Transform boss)
+    {
+        boss.GetComponentInChildren<Boss2HealthScript>().Damage(6, Player());
+        Host.RunFrames(60);
+        for (int broken = 0; broken < 3; broken++)
+        {
+            boss.Find("Phase2").GetComponentInChildren<WeakPointHealthScript>().Damage(2, Player());
+            Host.RunFrames(2);
+        }
+        Host.RunFrames(60);
+    }
+
+    [Fact]
+    public void BeatenBossShowsNoBarAndNoWinScreen()
+    {
+        SaveData.getInstance().events.AddRange(new[] { GameEvent.demoDefeatBoss2, GameEvent.demoStartBoss2 });
+        Transform boss = Boss2Room().transform.GetChild(0);
+        Host.RunFrames(10);
+        Assert.Null(GameObject.Find("BossLifeUI(Clone)"));
+        Defeat(boss);
+        Assert.True(boss == null);
+        Assert.Null(GameObject.Find("WinLayout(Clone)"));
+        Assert.Equal(1, Time.timeScale);
+        Assert.Equal(new[] { GameEvent.demoDefeatBoss2 }, SaveData.getInstance().events);
+    }
+
+    [Fact]
+    public void RevealedMapGivesTheOtherWinScreen()
+    {
+        SaveData.getInstance().events.Add(GameEvent.demoMapRevealed);
+        Defeat(Boss2Room().transform.GetChild(0));
+        Assert.NotNull(GameObject.Find("WinAltLayout(Clone)"));
+        Assert.Null(GameObject.Find("WinLayout(Clone)"));
+    }
+
+    [Fact]
+    public void PatternsRunOneAtATimeAndShotsAimAtThePlayer()
+    {
+        PlayerTargetedShotPattern[] shots = null;
+        Room("SalleBoss2", () =>
+        {
+            GameObject root = Scenes.RoomRoot("SalleBoss2", new AudioClip("theme_salles", 90f));
+            GameObject ball = Pattern(Prefabs.Child(root, "ElecBall", new Vector3(26f, 5f, 0)), "Pattern P1").gameObject;
+            ball.AddComponent<PlayerTargetedShotPattern>().bulletPrefab = Host.Prefab(Bullet);
+            shots = ball.GetComponents<PlayerTargetedShotPattern>();
+            shots[0].callFrequency = shots[1].callFrequency = 0.5f;
+            shots[1].duration = shots[1].frequency = 0.5f;
+        });
+        Transform ball = shots[0].transform;
+        int[] first = { -1, -1 };
+        Vector3 aim = Vector3.zero;
+        for (int frame = 1; frame < 200; frame++)
+        {
+            Host.RunFrame();
+            Assert.False(shots[0].isActive && shots[1].isActive);
+            for (int p = 0; p < 2; p++)
+            {
+                if (first[p] < 0 && shots[p].isActive) first[p] = frame;
+            }
+            // le joueur se déplace après le premier tir
+            if (frame == first[0])
+            {
+                aim = (Player().transform.position - ball.position).normalized;
+                Player().transform.position = new Vector3(10f, 1.7f, 0);
+            }
+        }
+        // 1 s de décalage puis 0.5 s ; le second attend la fin du premier (0.5 + 1 s)
+        Assert.InRange(first[0], 75, 77);
+        Assert.InRange(first[1] - first[0], 75, 77);
+        Vector2 dir0 = ball.GetChild(0).GetComponent<StraightMoveScript>().direction;
+        Vector2 dir1 = ball.GetChild(1).GetComponent<StraightMoveScript>().direction;
+        Vector2 toNew = (Player().transform.position - ball.position).normalized;
+        Assert.Equal(aim.x, dir0.x, 3);
+        Assert.Equal(aim.y, dir0.y, 3);
+        Assert.Equal(toNew.x, dir1.x, 2);
+        Assert.Equal(toNew.y, dir1.y, 2);
+    }
+
     // ---------------------------------------------------------------- carte
 
     private static int Tiles(RoomMapScript map)
