@@ -426,4 +426,69 @@ public class BossMapTests : GameTest
         Assert.True(nextMap.activeSelf);
         Assert.Equal(12, Tiles(nextMap.GetComponent<RoomMapScript>()));
     }
+
+    // Deux cartes de salle 36x12 (9 x 3 tuiles de 4), dans une scène, comme RoomRoot les pose
+    private static RoomMapScript[] Maps()
+    {
+        RoomMapScript[] maps = new RoomMapScript[2];
+        Room("Cartes", () =>
+        {
+            maps[0] = Scenes.RoomMap("Carte1");
+            maps[1] = Scenes.RoomMap("Carte2");
+        });
+        return maps;
+    }
+
+    [Fact]
+    public void MapTilesCoverTheRoomAndTheViewRemovesTheCellsItReaches()
+    {
+        // Carte1 déjà visitée : ses cases explorées restent découvertes
+        SaveData.getInstance().rooms["Carte1"] = new RoomData { visitee = true, cases = new List<string> { "0,0", "8,2" } };
+        RoomMapScript[] maps = Maps();
+        Assert.Equal(25, Tiles(maps[0]));
+        Assert.False(maps[1].gameObject.activeSelf);
+        maps[1].Activate();
+        List<Vector3> tiles = maps[1].GetComponentsInChildren<SpriteRenderer>().Where(r => r.name == "DepthMask(Clone)").Select(r => r.transform.localPosition).ToList();
+        Assert.Equal(27, tiles.Count);
+        Assert.Equal(new Vector3(-16f, -4f, 0), tiles.First());
+        Assert.Equal(new Vector3(16f, 4f, 0), tiles.Last());
+
+        // un bord compte une case s'il y entre d'au moins 0.99
+        List<string> cases = SaveData.getInstance().rooms["Carte2"].cases;
+        Assert.False(maps[1].RemoveTiles(new Vector3(3.02f, 0, 0), new Vector3(4f, 4f, 0)));
+        Assert.Equal(new[] { "1,0" }, cases);
+        maps[1].RemoveTiles(new Vector3(3f, 0, 0), new Vector3(4f, 4f, 0));
+        maps[1].RemoveTiles(new Vector3(8f, 4f, 0), new Vector3(0.98f, 4f, 0));
+        Assert.Equal(new[] { "1,0", "0,0" }, cases);
+        maps[1].RemoveTiles(new Vector3(8f, 4f, 0), new Vector3(1f, 4f, 0));
+        Assert.Equal(new[] { "1,0", "0,0", "2,1" }, cases);
+        Assert.Equal(24, Tiles(maps[1]));
+    }
+
+    [Fact]
+    public void CompletARevealsTheRoomAndTheTwentyFirstRevealsTheSecret()
+    {
+        for (int i = 0; i < 19; i++)
+        {
+            SaveData.getInstance().rooms["Salle" + i] = new RoomData { visitee = true, exploree = true };
+        }
+        RoomMapScript[] maps = Maps();
+        // à la moitié des cases, toute la salle se dévoile (20e salle : pas encore le secret)
+        maps[1].completA = 0.5f;
+        maps[1].Activate();
+        Assert.False(maps[1].RemoveTiles(new Vector3(0, 0, 0), new Vector3(36f, 3f, 0)));
+        Assert.True(maps[1].RemoveTiles(new Vector3(0, 4f, 0), new Vector3(20f, 3f, 0)));
+        Host.RunFrame();
+        Assert.Equal(0, Tiles(maps[1]));
+        Assert.True(SaveData.getInstance().rooms["Carte2"].exploree);
+        Assert.Empty(SaveData.getInstance().rooms["Carte2"].cases);
+        Assert.Empty(SaveData.getInstance().events);
+
+        // completA à 1 : il faut toutes les cases ; la 21e salle dévoilée lance le secret
+        maps[0].Activate();
+        Assert.False(maps[0].RemoveTiles(new Vector3(0, 0, 0), new Vector3(32f, 12f, 0)));
+        Assert.Empty(SaveData.getInstance().events);
+        Assert.True(maps[0].RemoveTiles(new Vector3(32f, 0, 0), new Vector3(4f, 12f, 0)));
+        Assert.Equal(new[] { GameEvent.demoMapRevealed, GameEvent.demoPlaySecretSong }, SaveData.getInstance().events);
+    }
 }
