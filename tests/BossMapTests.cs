@@ -1,21 +1,14 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
-using Xunit.Abstractions;
 
 /// <summary>
 /// J18 (taureau), J19 (second boss) et J23 (carte) : salles construites comme celles de l'exemple.
 /// </summary>
 public class BossMapTests : GameTest
 {
-    private readonly ITestOutputHelper output;
-
-    public BossMapTests(ITestOutputHelper output)
-    {
-        this.output = output;
-    }
-
     // ---------------------------------------------------------------- taureau
 
     // Salle du taureau : RoomRoot de l'exemple, le groupe du taureau, le joueur en (3, 1.75)
@@ -191,16 +184,47 @@ public class BossMapTests : GameTest
     // Salle du second boss : RoomRoot de l'exemple et un BossSpawner avec sa musique
     private static BossSpawner Boss2Room()
     {
-        BossSpawner spawner = null;
-        Room("SalleBoss2", () =>
-        {
-            GameObject root = Scenes.RoomRoot("SalleBoss2", new AudioClip("theme_salles", 90f));
-            spawner = Prefabs.Child(root, "Boss2Spawner", Vector3.zero).AddComponent<BossSpawner>();
-            spawner.bossPrefab = Host.Prefab(Boss2);
-            spawner.bossMusic = Scenes.Music(spawner.gameObject, new AudioClip("theme_boss2", 60f));
-        });
+        Room("SalleBoss2", BuildBoss2Room);
         Host.RunFrame();
-        return spawner;
+        return Object.FindObjectsOfType<BossSpawner>()[0];
+    }
+
+    private static void BuildBoss2Room()
+    {
+        GameObject root = Scenes.RoomRoot("SalleBoss2", new AudioClip("theme_salles", 90f));
+        BossSpawner spawner = Prefabs.Child(root, "Boss2Spawner", Vector3.zero).AddComponent<BossSpawner>();
+        spawner.bossPrefab = Host.Prefab(Boss2);
+        // la musique hors du spawner, qui retire son premier enfant
+        spawner.bossMusic = Scenes.Music(root, new AudioClip("theme_boss2", 60f));
+    }
+
+    [Fact]
+    public void SpawnerInAZonePlaysTheBossMusicOnlyInTheCurrentRoom()
+    {
+        Host.RegisterScene("SalleBoss2", BuildBoss2Room);
+        Scenes.Rooms.Add("SalleBoss2");
+        try
+        {
+            StartNewGame();
+            Host.RunFrames(200);
+            Assert.Equal("theme_salles", Music());
+            Transform spawner = SceneManager.GetSceneByName("SalleBoss2").GetRootGameObjects()[0].transform.Find("Boss2Spawner");
+            Transform hidden = spawner.GetChild(0);
+            // une porte vers la salle du boss, comme ChangeSceneScript
+            SharedData data = SharedData.GetInstance();
+            data.SetSceneName("SalleBoss2");
+            data.zoneManager.ChangeScene("SalleBoss2");
+            Host.RunFrames(200);
+            Assert.Equal("theme_boss2", Music());
+            // le boss posé au chargement de la zone est remplacé par un nouveau
+            Assert.True(hidden == null);
+            Assert.Equal(1, spawner.childCount);
+            Assert.True(spawner.GetChild(0).gameObject.activeInHierarchy);
+        }
+        finally
+        {
+            Scenes.Rooms.Remove("SalleBoss2");
+        }
     }
 
     // Boss2 (animateur de mort) > Corps (santé, explosion), ElecBall > Pattern P1/P2, Phase2 > 3 points faibles
@@ -411,7 +435,7 @@ public class BossMapTests : GameTest
     {
         StartNewGame();
         RoomMapScript map = SharedData.GetCurrentRoomMapScript();
-        GameObject nextMap = UnityEngine.SceneManagement.SceneManager.GetSceneByName("Salle2").GetRootGameObjects().First(o => o.name == "Salle2");
+        GameObject nextMap = SceneManager.GetSceneByName("Salle2").GetRootGameObjects().First(o => o.name == "Salle2");
         Assert.Equal("Salle1", map.name);
         Assert.False(nextMap.activeSelf);
         // 9 x 3 tuiles de 4 unités ; la vue de départ (x 0 à 17.8) en a retiré 5 colonnes
