@@ -12,16 +12,16 @@ public class BossMapTests : GameTest
     // ---------------------------------------------------------------- taureau
 
     // Salle du taureau : RoomRoot de l'exemple, le groupe du taureau, le joueur en (3, 1.75)
-    private static BullScript BullRoom(int hp = 4)
+    private static BullScript BullRoom()
     {
         BullScript bull = null;
-        Room("SalleTaureau", () => bull = Bull(Scenes.RoomRoot("SalleTaureau", new AudioClip("theme_salles", 90f)), hp));
+        Room("SalleTaureau", () => bull = Bull(Scenes.RoomRoot("SalleTaureau", new AudioClip("theme_salles", 90f))));
         Host.RunFrame();
         return bull;
     }
 
     // Groupe (animateur de mort) > taureau (x=24, course vers x=14, piliers jusqu'à x=20) > explosion
-    private static BullScript Bull(GameObject root, int hp)
+    private static BullScript Bull(GameObject root)
     {
         GameObject group = Prefabs.Child(root, "GroupeTaureau", Vector3.zero);
         AnimatorController groupAnim = new AnimatorController();
@@ -37,7 +37,7 @@ public class BossMapTests : GameTest
         Prefabs.Box(obj, 2f, 2f, false);
         obj.AddComponent<SpriteRenderer>().sprite = Prefabs.Blank(2f, 2f);
         obj.AddComponent<AudioSource>();
-        obj.AddComponent<BullHealthScript>().maxHp = hp;
+        obj.AddComponent<BullHealthScript>().maxHp = 4;
         obj.AddComponent<DeathEventTrigger>().gameEvent = GameEvent.demoDefeatBoss1;
         obj.AddComponent<DeathEventTrigger>().gameEvent = GameEvent.demoBullDoorOpen;
         GameObject kick = Prefabs.Child(obj, "Sabot", new Vector3(-1.2f, 0, 0));
@@ -89,11 +89,6 @@ public class BossMapTests : GameTest
         return flame;
     }
 
-    private static List<BullFireBreathScript> Flames()
-    {
-        return Object.FindObjectsOfType<BullFireBreathScript>().ToList();
-    }
-
     [Fact]
     public void BullFightsBreathesFireAndDiesWithItsGroup()
     {
@@ -105,7 +100,7 @@ public class BossMapTests : GameTest
         // course d'ouverture puis souffle de feu qui s'étend vers la gauche et brûle le joueur
         Host.RunFrames(620);
         Assert.Equal(14.2f, bull.transform.localPosition.x, 2);
-        List<float> flames = Flames().Select(f => f.transform.localPosition.x).ToList();
+        List<float> flames = Object.FindObjectsOfType<BullFireBreathScript>().Select(f => f.transform.localPosition.x).ToList();
         // de 14.2 - 3.8 = 10.4 par pas de 0.8, jusqu'à 0.8 : la suivante passerait sous xMin (0.25)
         Assert.Equal(13, flames.Count);
         Assert.Equal(10.4f, flames.Max(), 2);
@@ -128,7 +123,7 @@ public class BossMapTests : GameTest
         Assert.True(group == null);
         Assert.Contains(GameEvent.demoDefeatBoss1, SaveData.getInstance().events);
         Assert.Contains(GameEvent.demoBullDoorOpen, SaveData.getInstance().events);
-        Assert.Equal("theme_salles", GameObject.Find("AudioManager").GetComponent<AudioSource>().clip.name);
+        Assert.Equal("theme_salles", Music());
     }
 
     // Etats successifs de l'animateur pendant n images
