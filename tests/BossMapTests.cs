@@ -452,8 +452,9 @@ public class BossMapTests : GameTest
         RoomMapScript[] maps = new RoomMapScript[2];
         Room("Cartes", () =>
         {
-            maps[0] = Scenes.RoomMap("Carte1");
-            maps[1] = Scenes.RoomMap("Carte2");
+            GameObject root = new GameObject("Racine");
+            maps[0] = Scenes.RoomMap(root, "Carte1");
+            maps[1] = Scenes.RoomMap(root, "Carte2");
         });
         return maps;
     }
