@@ -226,6 +226,7 @@ public static class Scenes
         scarab.AddComponent<SpriteRenderer>().sprite = Prefabs.Blank(0.8f, 0.6f);
         scarab.AddComponent<AudioSource>();
         GameObject hitbox = Prefabs.Child(scarab, "Attaque", Vector3.zero);
+        hitbox.layer = Prefabs.ENEMY_LAYER;
         Prefabs.Box(hitbox, 1f, 0.8f, true);
         hitbox.AddComponent<AttackScript>().damage = 5;
         scarab.AddComponent<FlyingPnjPatrolScript>().speed = new Vector2(2f, 0);

@@ -58,7 +58,7 @@ public class FlyingScarabHealthScript : PnjHealthScript
         {
             collider.enabled = true;
         }
-        collider = gameObject.GetComponentInChildren<AttackScript>().gameObject.GetComponent<Collider2D>();
+        collider = gameObject.GetComponentInChildren<AttackScript>(true).gameObject.GetComponent<Collider2D>();
         if (collider != null)
         {
             collider.enabled = true;

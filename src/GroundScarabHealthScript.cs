@@ -28,7 +28,7 @@ public class GroundScarabHealthScript : PnjHealthScript
 
     public override void OnObjectDestroyEnd()
     {
-        var collider = gameObject.GetComponentInChildren<AttackScript>().gameObject.GetComponent<Collider2D>();
+        var collider = gameObject.GetComponentInChildren<AttackScript>(true).gameObject.GetComponent<Collider2D>();
         if (collider != null)
         {
             collider.enabled = true;

@@ -115,7 +115,7 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive)
         {
             List<T> list = new List<T>();
-            Collect(this, includeInactive, true, list);
+            Collect(this, includeInactive, true, list, true);
             return list.Count > 0 ? list[0] : default(T);
         }
 
@@ -123,7 +123,7 @@ namespace UnityEngine
         {
             if (type == null) return null;
             List<Component> list = new List<Component>();
-            Collect(this, false, true, list);
+            Collect(this, false, false, list, true);
             foreach (Component c in list)
                 if (type.IsInstanceOfType(c)) return c;
             return null;
@@ -134,7 +134,7 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             List<T> list = new List<T>();
-            Collect(this, includeInactive, false, list);
+            Collect(this, includeInactive, false, list, true);
             return list.ToArray();
         }
 
@@ -149,10 +149,11 @@ namespace UnityEngine
             return default(T);
         }
 
-        // Depth first, self first; stops at the first match when firstOnly.
-        private static bool Collect<T>(GameObject go, bool includeInactive, bool firstOnly, List<T> list)
+        // Depth first, self first; stops at the first match when firstOnly. As in Unity, the object
+        // searched from is searched even when inactive; includeInactive decides for the children.
+        private static bool Collect<T>(GameObject go, bool includeInactive, bool firstOnly, List<T> list, bool self = false)
         {
-            if (go.destroyed || (!includeInactive && !go.activeInHierarchy)) return false;
+            if (go.destroyed || (!includeInactive && !self && !go.activeInHierarchy)) return false;
             foreach (Component c in go.components)
             {
                 if (c is T t && !c.destroyed)
