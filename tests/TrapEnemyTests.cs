@@ -392,7 +392,7 @@ public class TrapEnemyTests : GameTest
         SpriteRenderer sprite = scarab.GetComponent<SpriteRenderer>();
         sprite.color = new Color(1, 1, 1, 0.3f);
         Seconds(0.2f);
-        Assert.True(scarab.transform.position.y < 1.7f);
+        Assert.True(scarab.transform.position.y < 1f);
         Seconds(0.3f);
         Assert.False(scarab.activeSelf);
         Go("Salle1");
