@@ -17,8 +17,8 @@ public class SaveData
     // Instant (Time.time) depuis lequel le temps de jeu est compté
     public static float startTime;
 
-    // Salle où reprendre la partie
-    public string startRoom;
+    // Salle où reprendre la partie (la première salle pour une nouvelle partie)
+    public string startRoom = "Salle1";
     // Temps de jeu, en seconde, avant startTime
     public float gameTime;
     // Données de la carte par nom de salle

@@ -37,6 +37,8 @@ public class SharedData : MonoBehaviour {
     private Vector3 mapCameraStart;
 
     void Awake() {
+        // La salle affichée est d'abord celle de la scène (salle chargée seule)
+        trueSceneName = gameObject.scene.name;
         // Créée à la demande, la donnée partagée a aussi ses caméras
         if (mapCamera == null) {
             mapCamera = CreateCamera("MapCamera");

@@ -1,0 +1,335 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The game's flow: title menu, zone, rooms and doors, pause, game over, checkpoint, saves, scene
+/// events, win screens and music.
+/// </summary>
+public class FlowTests : GameTest
+{
+    private static AudioSource Music()
+    {
+        return GameObject.Find("AudioManager").GetComponent<AudioSource>();
+    }
+
+    private static string Room()
+    {
+        return SharedData.GetInstance().GetTrueSceneName();
+    }
+
+    private static GameObject MusicObj(string name)
+    {
+        GameObject obj = new GameObject(name);
+        obj.AddComponent<AudioSource>().clip = new AudioClip(name, 10f);
+        return obj;
+    }
+
+    // Le joueur touche l'objet
+    private static void Touch(GameObject target)
+    {
+        Player().transform.position = target.transform.position;
+        Host.RunFrames(2);
+    }
+
+    private static void Title()
+    {
+        SceneManager.LoadSceneAsync("Titre");
+        Host.RunFrames(2);
+    }
+
+    [Fact]
+    public void TitleMenuMusicSelectionNewGameAndExit()
+    {
+        Title();
+        Assert.Equal("theme_titre", Music().clip.name);
+        Assert.Null(GameObject.Find("Continue"));
+        MenuScript menu = Object.FindObjectsOfType<MenuScript>()[0];
+        List<AudioClip> sounds = menu.GetComponent<AudioSource>().oneShots;
+
+        // Un clic dans le vide : la sélection revient, sans son ; le suivant sonne
+        EventSystem.current.SetSelectedGameObject(null);
+        Host.RunFrame();
+        Assert.Equal("NewGame", EventSystem.current.currentSelectedGameObject.name);
+        menu.PlaySelectedSound();
+        Assert.Empty(sounds);
+        menu.PlaySelectedSound();
+        Assert.Equal("selection", Assert.Single(sounds).name);
+
+        menu.ExitGame();
+        Assert.True(Application.quitRequested);
+        SaveData.getInstance().events.Add(GameEvent.demoTrigger1);
+        Program.Play("new");
+        Assert.Equal("Zone_Demo", SceneManager.GetActiveScene().name);
+        Assert.Equal("Salle1", Room());
+        Assert.Empty(SaveData.getInstance().events);
+    }
+
+    [Fact]
+    public void ContinueFollowsSlot1AndMissingSlotChangesNothing()
+    {
+        SaveData save = SaveData.getInstance();
+        save.startRoom = "Salle2";
+        save.events.Add(GameEvent.demoTrigger1);
+        SaveData.Save(save, 1);
+        SaveData.Reset();
+        SaveData.getInstance().events.Add(GameEvent.demoTrigger2);
+        SaveData.Load(4);
+        Assert.Equal(new[] { GameEvent.demoTrigger2 }, SaveData.getInstance().events);
+
+        Title();
+        Assert.NotNull(GameObject.Find("Continue"));
+        Program.Play("continue");
+        Assert.Equal("Salle2", Room());
+        Assert.Equal(new[] { GameEvent.demoTrigger1 }, SaveData.getInstance().events);
+        Assert.Equal(3f, Player().transform.position.x);
+    }
+
+    [Fact]
+    public void ZoneLoadsRoomsHiddenGrowsBarThenShowsStartRoom()
+    {
+        SaveData.getInstance().startRoom = "Salle3";
+        SceneManager.LoadSceneAsync("Zone_Demo");
+        Host.RunFrame();
+        Transform bar = GameObject.Find("Barre").transform;
+        List<float> sizes = new List<float>();
+        SceneManager.sceneLoaded += (scene, mode) => sizes.Add(bar.localScale.x);
+        Host.RunFrames(3);
+
+        Assert.Equal(new[] { 0f, 1 / 3f, 2 / 3f }, sizes);
+        Assert.Equal(1f, bar.localScale.x);
+        Assert.Equal("Salle3", Room());
+        Assert.True(SceneManager.GetSceneByName("Salle3").GetRootGameObjects()[0].activeSelf);
+        Assert.False(SceneManager.GetSceneByName("Salle1").GetRootGameObjects()[0].activeSelf);
+        Assert.Null(GameObject.Find("Image"));
+        Assert.True(SharedData.GetInstance().mapCamera.enabled);
+        Assert.NotNull(GameObject.Find("Salle3").GetComponent<RoomMapScript>());
+        Assert.Null(GameObject.Find("Salle1"));
+        Assert.True(SaveData.startTime > 0);
+    }
+
+    [Fact]
+    public void SavedStartRoomOutsideZoneKeepsDefaultRoom()
+    {
+        SaveData.getInstance().startRoom = "Salle9";
+        SceneManager.LoadSceneAsync("Zone_Demo");
+        Host.RunFrames(5);
+        Assert.Equal("Salle1", Room());
+    }
+
+    [Fact]
+    public void RoomSpawnAtEntryWithOffsetCameraLifeAndMusic()
+    {
+        SharedData data = new GameObject("SharedData").AddComponent<SharedData>();
+        data.SetSceneName("Salle2");
+        data.SetSceneName("Salle1");
+        data.SetDeltaPosition(0.5f, false);
+        SceneManager.LoadSceneAsync("Salle1", LoadSceneMode.Additive);
+        Host.RunFrame();
+
+        Assert.Equal(new Vector3(34f, 3f, 0), Player().transform.position);
+        GameObject camera = GameObject.FindWithTag("MainCamera");
+        Assert.Equal(new Vector2(36f, 12f), camera.GetComponent<CameraScript>().mapSize);
+        Assert.Equal(new Vector3(34f, 6.5f, -10f), camera.transform.position);
+        Assert.Equal(camera.transform, GameObject.FindWithTag("LifeUI").transform.parent);
+        Assert.Equal("theme_salles", Music().clip.name);
+        Assert.True(Music().isPlaying);
+    }
+
+    [Fact]
+    public void DoorInZoneHidesOldRoomAndResetsNewOne()
+    {
+        StartNewGame();
+        Scene salle2 = SceneManager.GetSceneByName("Salle2");
+        GameObject scarab = salle2.GetRootGameObjects()[0].transform.Find("Scarabee").gameObject;
+        scarab.SetActive(false);
+        Player().transform.position = new Vector3(35f, 2f, 0);
+        Host.RunFrames(2);
+
+        Assert.Equal("Salle2", Room());
+        Assert.Equal("Salle2", SaveData.getInstance().startRoom);
+        Assert.False(SceneManager.GetSceneByName("Salle1").GetRootGameObjects()[0].activeSelf);
+        Assert.True(scarab.activeSelf);
+        Assert.False(SharedData.GetInstance().blackScreenCamera.enabled);
+        Assert.True(SharedData.GetInstance().mapCamera.enabled);
+        Assert.Equal(1.5f, Player().transform.position.x);
+        Assert.Equal(2f, Player().transform.position.y, 0.1f);
+    }
+
+    // Salle seule (sans zone) : une trappe large vers B, une porte haute de B vers A
+    [Fact]
+    public void DoorWithoutZoneLoadsNextRoomWithOffsetOnWideAndTallDoor()
+    {
+        Host.RegisterScene("A", () =>
+        {
+            GameObject root = Scenes.RoomRoot("A", null);
+            Scenes.Door(root, "Trappe", "B", 10f, 8f, 4f, 1f);
+            Scenes.Entry(root, "B", 2f, 3f);
+        });
+        Host.RegisterScene("B", () =>
+        {
+            GameObject root = Scenes.RoomRoot("B", null);
+            Scenes.Door(root, "Porte", "A", 30f, 4f, 1f, 4f);
+            Scenes.Entry(root, "A", 10f, 1.75f);
+        });
+        SceneManager.LoadSceneAsync("A");
+        Host.RunFrame();
+        Player().transform.position = new Vector3(11f, 8f, 0);
+        Host.RunFrames(2);
+
+        Assert.Equal("B", SaveData.getInstance().startRoom);
+        Assert.Equal(11f, Player().transform.position.x);
+        Assert.Single(GameObject.FindGameObjectsWithTag("RoomRoot"));
+        Assert.True(SceneManager.GetSceneByName("B").isLoaded);
+        Assert.False(SharedData.GetInstance().blackScreenCamera.enabled);
+
+        Player().transform.position = new Vector3(30f, 3.5f, 0);
+        Host.RunFrames(2);
+        Assert.Equal(2f, Player().transform.position.x);
+        Assert.Equal(2.5f, Player().transform.position.y, 0.1f);
+    }
+
+    [Fact]
+    public void PauseHelpMapAndReloadFromSlot1()
+    {
+        StartNewGame();
+        SaveData.getInstance().startRoom = "Salle3";
+        SaveData.Save(SaveData.getInstance(), 1);
+        Program.Play("cancel");
+        Assert.Equal(0f, Time.timeScale);
+        Assert.NotNull(GameObject.FindWithTag("PauseLayout"));
+        Program.Play("help");
+        Assert.Null(GameObject.FindWithTag("PauseLayout"));
+        Assert.NotNull(GameObject.FindWithTag("HelpLayout"));
+        Program.Play("back");
+        Assert.NotNull(GameObject.FindWithTag("PauseLayout"));
+        Program.Play("cancel");
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Null(GameObject.FindWithTag("PauseLayout"));
+
+        Input.SetButton("Map", true);
+        Host.RunFrame();
+        Assert.True(GameObject.FindWithTag("GeneMapCamera").GetComponent<Camera>().enabled);
+        Assert.Equal(0f, Time.timeScale);
+        Program.Play("map");
+        Input.SetButton("Map", false);
+        Host.RunFrame();
+        Assert.False(GameObject.FindWithTag("GeneMapCamera").GetComponent<Camera>().enabled);
+
+        Program.Play("cancel");
+        Program.Play("reload");
+        Assert.Equal("Salle3", Room());
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Equal(3f, Player().transform.position.x);
+        Program.Play("cancel");
+        Program.Play("quit");
+        Assert.True(Application.quitRequested);
+    }
+
+    [Fact]
+    public void GameOverReloadAndRestart()
+    {
+        StartNewGame();
+        Touch(GameObject.Find("PorteSalle2"));
+        SaveData.Save(SaveData.getInstance(), 1);
+        GameObject player = Player();
+        player.GetComponent<PlayerHealthScript>().Damage(99, player);
+        Host.RunFrame();
+        Assert.NotNull(GameObject.FindWithTag("GameOverLayout"));
+
+        // Rechargement : salle du slot 1, au point par défaut
+        Program.Play("reload");
+        Assert.Null(GameObject.FindWithTag("GameOverLayout"));
+        Assert.Equal("Salle2", Room());
+        Assert.Equal(3f, Player().transform.position.x);
+        Assert.Equal(30, Player().GetComponent<PlayerHealthScript>().hp);
+
+        player = Player();
+        player.GetComponent<PlayerHealthScript>().Damage(99, player);
+        Host.RunFrame();
+        SaveData.getInstance().gameTime = 50f;
+        Object.FindObjectsOfType<GameOverScript>()[0].Restart();
+        Assert.Equal(Time.time, SaveData.startTime);
+        Host.RunFrames(2);
+        Assert.Equal("Salle1", Room());
+        Assert.Equal(0f, SaveData.getInstance().gameTime);
+        Program.Play("quit");
+        Assert.False(Application.quitRequested);
+    }
+
+    [Fact]
+    public void CheckpointRefillsLightsAndSavesRoom()
+    {
+        StartNewGame();
+        Touch(GameObject.Find("PorteSalle2"));
+        PlayerHealthScript health = Player().GetComponent<PlayerHealthScript>();
+        health.Damage(10, null);
+        GameObject checkpoint = GameObject.Find("Checkpoint");
+        Assert.False(checkpoint.GetComponentInChildren<ParticleSystem>().isPlaying);
+        Touch(checkpoint);
+
+        Assert.Equal(30, health.hp);
+        Assert.True(checkpoint.GetComponentInChildren<Animator>().GetBool("activated"));
+        Assert.True(checkpoint.GetComponentInChildren<ParticleSystem>().isPlaying);
+        SaveData.Reset();
+        SaveData.Load(1);
+        Assert.Equal("Salle2", SaveData.getInstance().startRoom);
+    }
+
+    [Fact]
+    public void SaveSlotRoundTripAddsTimeSinceStart()
+    {
+        SaveData save = SaveData.getInstance();
+        save.startRoom = "Salle2";
+        save.gameTime = 10f;
+        save.events.Add(GameEvent.demoBullDoorOpen);
+        save.rooms["Salle1"] = new RoomData { visitee = true, cases = new List<string> { "1,2" } };
+        SaveData.startTime = 0;
+        Host.RunFrames(50);
+        SaveData.Save(save, 2);
+        SaveData.Save(save, 2);
+        Assert.Equal(Time.time, SaveData.startTime);
+
+        SaveData.Reset();
+        Assert.Null(SaveData.getInstance().rooms.GetValueOrDefault("Salle1"));
+        Assert.Empty(SaveData.getInstance().events);
+        Assert.True(SaveData.IsSaveExist(2));
+        Assert.False(SaveData.IsSaveExist(1));
+        SaveData.Load(2);
+        save = SaveData.getInstance();
+        Assert.Equal("Salle2", save.startRoom);
+        Assert.Equal(11f, save.gameTime, 3);
+        Assert.Equal(new[] { GameEvent.demoBullDoorOpen }, save.events);
+        Assert.Equal(new[] { "1,2" }, save.rooms["Salle1"].cases);
+        Assert.True(save.rooms["Salle1"].visitee);
+    }
+
+    private static GameObject TimeText(bool currentTime)
+    {
+        GameObject text = new GameObject("Temps");
+        text.SetActive(false);
+        text.AddComponent<Text>();
+        text.AddComponent<TimeTextScript>().currentTime = currentTime;
+        text.SetActive(true);
+        return text;
+    }
+
+    [Fact]
+    public void TimeTextShowsSavedOrCurrentTime()
+    {
+        SaveData.getInstance().gameTime = 3725f;
+        GameObject saved = TimeText(false);
+        Host.RunFrames(100);
+        SaveData.startTime = 1f;
+        GameObject current = TimeText(true);
+        SaveData.getInstance().gameTime = 360000f;
+        GameObject big = TimeText(false);
+
+        Assert.Equal("01:02:05", saved.GetComponent<Text>().text);
+        Assert.Equal("01:02:06", current.GetComponent<Text>().text);
+        Assert.Equal("100:00:00", big.GetComponent<Text>().text);
+    }
+}
