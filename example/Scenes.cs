@@ -121,9 +121,7 @@ public static class Scenes
         root.AddComponent<CameraScript>().mapSize = new Vector2(ROOM_WIDTH, ROOM_HEIGHT);
         Solid(root, "Sol", ROOM_WIDTH / 2, 0.5f, ROOM_WIDTH + 2, 1f);
         Solid(root, "MurGauche", -0.5f, 8f, 1f, 8f);
-        // La carte est rangée sous la salle : hors zone, elle part avec elle (son nom est celui
-        // d'un point d'entrée de la salle voisine)
-        RoomMap(room).transform.parent = root.transform;
+        RoomMap(room);
         return root;
     }
 

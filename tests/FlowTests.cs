@@ -332,4 +332,185 @@ public class FlowTests : GameTest
         Assert.Equal("01:02:06", current.GetComponent<Text>().text);
         Assert.Equal("100:00:00", big.GetComponent<Text>().text);
     }
+
+    private static T Listener<T>(GameObject parent, string name) where T : MonoBehaviour
+    {
+        return Prefabs.Child(parent, name, Vector3.zero).AddComponent<T>();
+    }
+
+    // Une salle avec un déclencheur au sol et des objets qui écoutent son événement
+    [Fact]
+    public void TouchedTriggerSetsEventAndSceneListenersReact()
+    {
+        EventAction shown = null, hidden = null;
+        Animator door = null;
+        GameObject trigger = null;
+        Room("Salle1", () =>
+        {
+            GameObject root = Scenes.RoomRoot("Salle1", null);
+            trigger = Prefabs.Child(root, "Dalle", new Vector3(8f, 1.5f, 0));
+            Prefabs.Box(trigger, 1f, 1f, true);
+            trigger.AddComponent<ContactEventTrigger>().gameEvent = GameEvent.demoTrigger1;
+            shown = Listener<EventAction>(root, "Pont");
+            shown.defaultDesactivate = true;
+            hidden = Listener<EventAction>(root, "Mur");
+            hidden.effect = EventEffect.disableGameObject;
+            EventAnimation anim = Listener<EventAnimation>(root, "Grille");
+            anim.animParam = "ouverte";
+            anim.enable = true;
+            door = anim.gameObject.AddComponent<Animator>();
+            door.controller = new AnimatorController();
+            EventMusic music = Listener<EventMusic>(root, "Musique");
+            music.music = MusicObj("theme_boss");
+            foreach (MonoBehaviour listener in new MonoBehaviour[] { shown, hidden, anim, music })
+            {
+                listener.GetType().GetField("gameEvent").SetValue(listener, GameEvent.demoTrigger1);
+            }
+        });
+        Host.RunFrame();
+        Assert.False(shown.gameObject.activeSelf);
+        Touch(trigger);
+
+        Assert.Equal(new[] { GameEvent.demoTrigger1 }, SaveData.getInstance().events);
+        Assert.True(shown.gameObject.activeSelf);
+        Assert.False(hidden.gameObject.activeSelf);
+        Assert.True(door.GetBool("ouverte"));
+        Assert.Equal("theme_boss", Music().clip.name);
+    }
+
+    [Fact]
+    public void TriggerTypesEnableOnlyDisableOnlyAndFlip()
+    {
+        GameEvent e = GameEvent.demoHerseTrigger;
+        EventTriggerBehaviour[] triggers = new EventTriggerBehaviour[3];
+        for (int i = 0; i < 3; i++)
+        {
+            triggers[i] = new GameObject("T" + i).AddComponent<DeathEventTrigger>();
+            triggers[i].gameEvent = e;
+            triggers[i].type = (TriggerType)i;
+        }
+        triggers[1].Trigger();
+        Assert.False(SaveData.isTriggered(e));
+        triggers[0].Trigger();
+        triggers[0].Trigger();
+        Assert.True(SaveData.isTriggered(e));
+        triggers[1].Trigger();
+        Assert.False(SaveData.isTriggered(e));
+        triggers[2].Trigger();
+        Assert.True(SaveData.isTriggered(e));
+        triggers[2].Trigger();
+        Assert.False(SaveData.isTriggered(e));
+    }
+
+    [Fact]
+    public void EventObjectsMatchSavedEventsAndMultiNeedsAll()
+    {
+        SaveData.getInstance().events.Add(GameEvent.demoTrigger1);
+        EventAction wall = null, bridge = null;
+        MultiEventAction gate = null;
+        Scene room = Room("Salle1", () =>
+        {
+            GameObject root = new GameObject("Racine");
+            wall = Listener<EventAction>(root, "Mur");
+            wall.effect = EventEffect.disableGameObject;
+            wall.gameEvent = GameEvent.demoTrigger1;
+            bridge = Listener<EventAction>(root, "Pont");
+            bridge.defaultDesactivate = true;
+            bridge.gameEvent = GameEvent.demoTrigger2;
+            gate = Listener<MultiEventAction>(root, "Herse");
+            gate.gameEvents = new List<GameEvent> { GameEvent.demoTrigger1, GameEvent.demoTrigger2 };
+            gate.defaultDesactivate = true;
+        });
+        Host.RunFrame();
+        Assert.False(wall.gameObject.activeSelf);
+        Assert.False(bridge.gameObject.activeSelf);
+        Assert.False(gate.gameObject.activeSelf);
+
+        SaveData.setTrigger(GameEvent.demoTrigger3, true, room);
+        Assert.False(gate.gameObject.activeSelf);
+        SaveData.setTrigger(GameEvent.demoTrigger2, true, room);
+        Assert.True(gate.gameObject.activeSelf);
+        Assert.True(bridge.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void WinContinueRestoresMusicAndTrueEndingSaves()
+    {
+        StartNewGame();
+        AudioManager.ChangeMusic(MusicObj("theme_boss"), false, false, true);
+        GameObject win = Object.Instantiate((GameObject)Resources.Load("Prefabs/WinLayout", typeof(GameObject)));
+        WinScript script = win.GetComponent<WinScript>();
+        script.Facebook();
+        script.Ixsarex();
+        Assert.Equal(2, Application.openedURLs.Count);
+        Time.timeScale = 0;
+        Program.Play("ok");
+        Assert.Null(GameObject.Find("WinLayout(Clone)"));
+        Assert.Equal(1f, Time.timeScale);
+        Host.RunFrames(60);
+        Assert.Equal("theme_salles", Music().clip.name);
+
+        GameObject ending = new GameObject("Fin");
+        ending.SetActive(false);
+        ending.AddComponent<DemoWinScript>().gameEvent = GameEvent.demoDefeatBoss2;
+        ending.SetActive(true);
+        Assert.True(SaveData.isTriggered(GameEvent.demoDefeatBoss2));
+        Assert.Equal(0f, Time.timeScale);
+        Assert.NotNull(GameObject.Find("WinTrueLayout(Clone)"));
+        SaveData.Reset();
+        SaveData.Load(1);
+        Assert.Equal("Salle2_3_2", SaveData.getInstance().startRoom);
+        Program.Play("cancel");
+        Assert.Null(GameObject.FindWithTag("PauseLayout"));
+    }
+
+    [Fact]
+    public void SoundsAndMusicChangesWithDelayAtSameTimeAndToNothing()
+    {
+        AudioSource source = new GameObject("Piege").AddComponent<AudioSource>();
+        AudioClip clip = new AudioClip("cliquetis");
+        AudioManager.PlaySound(source, clip, 0.5f);
+        Assert.Equal(clip, Assert.Single(source.oneShots));
+        AudioManager.StartSound(source, clip);
+        Assert.True(source.isPlaying && source.loop);
+        AudioManager.StopSound(source, new AudioClip("autre"));
+        Assert.True(source.isPlaying);
+        AudioManager.StopSound(source, clip);
+        Assert.False(source.isPlaying);
+
+        AudioManager.ChangeMusic(MusicObj("a"), false, false, false);
+        Host.RunFrames(100);
+        AudioManager.ChangeMusic(MusicObj("b"), 0.5f);
+        Host.RunFrames(20);
+        Assert.Equal("a", Music().clip.name);
+        Host.RunFrames(60);
+        Assert.Equal("b", Music().clip.name);
+        float time = Music().time;
+        AudioManager.ChangeMusicAtSameTime(MusicObj("c"), false, false);
+        Assert.Equal("c", Music().clip.name);
+        Assert.True(time > 0);
+        Assert.Equal(time, Music().time);
+        AudioManager.ChangeMusic(null, true, true, true);
+        Host.RunFrames(30);
+        Assert.True(Music().isPlaying);
+        Host.RunFrames(30);
+        Assert.False(Music().isPlaying);
+    }
+
+    [Fact]
+    public void SameMusicNotRestartedAndBackToPrevious()
+    {
+        GameObject a = MusicObj("a");
+        AudioManager.ChangeMusic(a, false, false, false);
+        Host.RunFrames(50);
+        AudioManager.ChangeMusic(a, false, false, true);
+        Assert.Equal(1f, Music().time, 2);
+        AudioManager.ChangeMusic(MusicObj("b"), false, false, true);
+        AudioManager.BackToPrevMusic(false, false);
+        Assert.Equal("a", Music().clip.name);
+        AudioManager.BackToPrevMusic();
+        Host.RunFrames(120);
+        Assert.Equal("b", Music().clip.name);
+        Assert.Equal(1f, Music().volume);
+    }
 }
