@@ -50,14 +50,17 @@ public class FlowTests : GameTest
         MenuScript menu = Object.FindObjectsOfType<MenuScript>()[0];
         List<AudioClip> sounds = menu.GetComponent<AudioSource>().oneShots;
 
-        // Un clic dans le vide : la sélection revient, sans son ; le suivant sonne
+        // Le bouton choisi sonne ; après un clic dans le vide la sélection revient, sans son
+        menu.PlaySelectedSound();
+        menu.PlaySelectedSound();
+        Assert.Equal("selection", Assert.Single(sounds).name);
         EventSystem.current.SetSelectedGameObject(null);
         Host.RunFrame();
         Assert.Equal("NewGame", EventSystem.current.currentSelectedGameObject.name);
         menu.PlaySelectedSound();
-        Assert.Empty(sounds);
+        Assert.Single(sounds);
         menu.PlaySelectedSound();
-        Assert.Equal("selection", Assert.Single(sounds).name);
+        Assert.Equal(2, sounds.Count);
 
         menu.ExitGame();
         Assert.True(Application.quitRequested);
