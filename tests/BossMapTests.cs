@@ -430,7 +430,7 @@ public class BossMapTests : GameTest
     {
         StartNewGame();
         RoomMapScript map = SharedData.GetCurrentRoomMapScript();
-        GameObject nextMap = SceneManager.GetSceneByName("Salle2").GetRootGameObjects().First(o => o.name == "Salle2");
+        GameObject nextMap = SceneManager.GetSceneByName("Salle2").GetRootGameObjects()[0].GetComponentInChildren<RoomMapScript>(true).gameObject;
         Assert.Equal("Salle1", map.name);
         Assert.False(nextMap.activeSelf);
         // 9 x 3 tuiles de 4 unités ; la vue de départ (x 0 à 17.8) en a retiré 5 colonnes

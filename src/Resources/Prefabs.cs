@@ -71,6 +71,7 @@ public static class Prefabs
 
         // Coup de corps à corps, montré pendant les attaques
         GameObject attack = Child(player, "Attaque", new Vector3(0.8f, 0.15f, 0));
+        attack.layer = PLAYER_LAYER;
         Box(attack, 0.8f, 0.8f, true);
         attack.AddComponent<AttackScript>().damage = 2;
         attack.SetActive(false);
