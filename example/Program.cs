@@ -44,6 +44,7 @@ public static class Program
     public static string Play(string word)
     {
         string[] parts = word.Split(':');
+        clicked = true;
         string name = parts[0].ToLowerInvariant();
         int frames = parts.Length > 1 && int.TryParse(parts[1], out int n) ? n : 30;
         switch (name)
@@ -104,14 +105,17 @@ public static class Program
             case "ok": Click<WinScript>(win => win.Continue()); Host.RunFrames(2); break;
             default: return "> " + word + ": unknown word";
         }
-        return Report(word);
+        return Report(word + (clicked ? "" : " (no such button shown)"));
     }
+
+    private static bool clicked;
 
     // Un bouton du menu affiché : l'hôte appelle sa méthode comme le ferait le clic
     private static bool Click<T>(Action<T> action) where T : MonoBehaviour
     {
         T[] menus = UnityEngine.Object.FindObjectsOfType<T>();
-        if (menus.Length == 0)
+        clicked = menus.Length > 0;
+        if (!clicked)
         {
             return false;
         }
