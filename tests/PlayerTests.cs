@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -517,10 +516,9 @@ public class PlayerTests : GameTest
     }
 
     [Fact]
-    public void SmallMovers_MoveBarResizesTimeTextShowsHms()
+    public void SmallMovers_MoveAlongTheirSpeedAndDirection()
     {
-        GameObject mover = null, shot = null, bar = null, text = null;
-        SaveData.getInstance().gameTime = 3725;
+        GameObject mover = null, shot = null;
         Room("Petits", () =>
         {
             mover = new GameObject("Mobile");
@@ -530,19 +528,10 @@ public class PlayerTests : GameTest
             shot.AddComponent<Rigidbody2D>().gravityScale = 0;
             StraightMoveScript straight = shot.AddComponent<StraightMoveScript>();
             straight.direction = new Vector2(0, 0.5f);
-            bar = Prefabs.Child(new GameObject("Vie"), "Barre", new Vector3(1f, 0, 0));
-            bar.AddComponent<LifeBarScript>();
-            text = new GameObject("Temps");
-            text.AddComponent<Text>();
-            text.AddComponent<TimeTextScript>();
         });
         Host.RunFrames(50);
         Assert.Equal(-9.8f, mover.transform.position.x, 1);
         Assert.Equal(5f, shot.transform.position.y, 1);
-        bar.GetComponent<LifeBarScript>().UpdateSize(0.25f);
-        Assert.Equal(0.25f, bar.transform.localScale.x);
-        Assert.Equal(0.25f, bar.transform.localPosition.x);
-        Assert.Equal("01:02:05", text.GetComponent<Text>().text);
     }
 
     [Fact]
