@@ -371,6 +371,30 @@ public class TrapEnemyTests : GameTest
     }
 
     [Fact]
+    public void GroundPatrolTurnsAtTheLedgesOfItsBlock()
+    {
+        GameObject scarab = null;
+        PlayIn(root =>
+        {
+            Scenes.Solid(root, "Bloc", 16f, 2.5f, 4f, 1f);
+            scarab = GroundScarab(root, 16f);
+            scarab.transform.localPosition = new Vector3(16f, 3.3f, 0);
+            scarab.GetComponent<RandomPatrolScript>().enabled = false;
+        });
+        float min = 16f, max = 16f;
+        for (int i = 0; i < 400; i++)
+        {
+            Host.RunFrame();
+            min = Mathf.Min(min, scarab.transform.position.x);
+            max = Mathf.Max(max, scarab.transform.position.x);
+        }
+        // Demi-tour aux deux bords du bloc (x 14 à 18), sans tomber
+        Assert.InRange(min, 14f, 14.6f);
+        Assert.InRange(max, 17.4f, 18f);
+        Assert.Equal(3.3f, scarab.transform.position.y, 1);
+    }
+
+    [Fact]
     public void KilledScarabHealsFiresItsEventsAndComesBackWholeOnReset()
     {
         GameObject scarab = null;
