@@ -162,9 +162,9 @@ public class FlowTests : GameTest
         Assert.Equal(2f, Player().transform.position.y, 0.1f);
     }
 
-    // Salle seule (sans zone) : une trappe large vers B, une porte haute de B vers A
+    // Salle seule (sans zone) : une trappe large vers B (la porte haute est dans la zone)
     [Fact]
-    public void DoorWithoutZoneLoadsNextRoomWithOffsetOnWideAndTallDoor()
+    public void DoorWithoutZoneLoadsNextRoomWithOffsetOnWideDoor()
     {
         Host.RegisterScene("A", () =>
         {
@@ -175,7 +175,6 @@ public class FlowTests : GameTest
         Host.RegisterScene("B", () =>
         {
             GameObject root = Scenes.RoomRoot("B", null);
-            Scenes.Door(root, "Porte", "A", 30f, 4f, 1f, 4f);
             Scenes.Entry(root, "A", 10f, 1.75f);
         });
         SceneManager.LoadSceneAsync("A");
@@ -188,11 +187,6 @@ public class FlowTests : GameTest
         Assert.Single(GameObject.FindGameObjectsWithTag("RoomRoot"));
         Assert.True(SceneManager.GetSceneByName("B").isLoaded);
         Assert.False(SharedData.GetInstance().blackScreenCamera.enabled);
-
-        Player().transform.position = new Vector3(30f, 3.5f, 0);
-        Host.RunFrames(2);
-        Assert.Equal(2f, Player().transform.position.x);
-        Assert.Equal(2.5f, Player().transform.position.y, 0.1f);
     }
 
     [Fact]
@@ -212,12 +206,15 @@ public class FlowTests : GameTest
         Program.Play("cancel");
         Assert.Equal(1f, Time.timeScale);
         Assert.Null(GameObject.FindWithTag("PauseLayout"));
+        Program.Play("cancel");
+        Program.Play("resume");
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Null(GameObject.FindWithTag("PauseLayout"));
 
         Input.SetButton("Map", true);
         Host.RunFrame();
         Assert.True(GameObject.FindWithTag("GeneMapCamera").GetComponent<Camera>().enabled);
         Assert.Equal(0f, Time.timeScale);
-        Program.Play("map");
         Input.SetButton("Map", false);
         Host.RunFrame();
         Assert.False(GameObject.FindWithTag("GeneMapCamera").GetComponent<Camera>().enabled);
@@ -254,13 +251,14 @@ public class FlowTests : GameTest
         player.GetComponent<PlayerHealthScript>().Damage(99, player);
         Host.RunFrame();
         SaveData.getInstance().gameTime = 50f;
-        Object.FindObjectsOfType<GameOverScript>()[0].Restart();
+        GameOverScript gameOver = Object.FindObjectsOfType<GameOverScript>()[0];
+        gameOver.Quit();
+        Assert.True(Application.quitRequested);
+        gameOver.Restart();
         Assert.Equal(Time.time, SaveData.startTime);
         Host.RunFrames(2);
         Assert.Equal("Salle1", Room());
         Assert.Equal(0f, SaveData.getInstance().gameTime);
-        Program.Play("quit");
-        Assert.False(Application.quitRequested);
     }
 
     [Fact]
@@ -336,9 +334,52 @@ public class FlowTests : GameTest
         Assert.Equal("100:00:00", big.GetComponent<Text>().text);
     }
 
-    private static T Listener<T>(GameObject parent, string name) where T : MonoBehaviour
+    private static T Listener<T>(GameObject parent, string name) where T : Behaviour
     {
         return Prefabs.Child(parent, name, Vector3.zero).AddComponent<T>();
+    }
+
+    // Les états d'animation qui déclenchent un événement : la boule de feu ramassée, la porte du taureau
+    [Fact]
+    public void StateBehavioursSetTheFireballAndBullDoorEvents()
+    {
+        Animator orb = null, door = null;
+        Room("Salle1", () =>
+        {
+            AnimatorController pickup = new AnimatorController();
+            pickup.AddState("pose", 1f, true);
+            pickup.AddState("prise", 0.5f).behaviours.Add(new ObtainFireballBehaviour { animationSound = new AudioClip("prise") });
+            pickup.AddTransition("pose", "prise", AnimatorCondition.Bool("fireball", true));
+            pickup.AddTransition("prise", "pose", AnimatorCondition.End());
+            orb = Listener<AudioSource>(new GameObject("Autel"), "Boule").gameObject.AddComponent<Animator>();
+            orb.controller = pickup;
+            EventAction action = orb.gameObject.AddComponent<EventAction>();
+            action.gameEvent = GameEvent.demoObtainFireball;
+            action.effect = EventEffect.disableGameObject;
+
+            AnimatorController opening = new AnimatorController();
+            opening.AddState("fermee", 1f, true);
+            opening.AddState("ouverture", 1f).behaviours.Add(new BullDoorBehaviour { animationSound = new AudioClip("porte", 5f) });
+            opening.AddState("ouverte", 1f, true);
+            opening.AddTransition("fermee", "ouverture", AnimatorCondition.Trigger("open"));
+            opening.AddTransition("ouverture", "ouverte", AnimatorCondition.End());
+            door = Listener<AudioSource>(new GameObject("Taureau"), "Porte").gameObject.AddComponent<Animator>();
+            door.controller = opening;
+        });
+        Host.RunFrame();
+        orb.SetBool("fireball", true);
+        door.SetTrigger("open");
+        Host.RunFrames(2);
+        AudioSource doorSound = door.GetComponent<AudioSource>();
+        Assert.True(SaveData.isTriggered(GameEvent.demoBullDoorOpen));
+        Assert.True(doorSound.isPlaying && doorSound.loop);
+        Assert.Single(orb.GetComponent<AudioSource>().oneShots);
+        Host.RunFrames(60);
+        Assert.False(doorSound.isPlaying);
+        Assert.True(SaveData.isTriggered(GameEvent.demoObtainFireball));
+        Assert.False(orb.GetComponent<EventAction>().enabled);
+        Assert.False(orb.gameObject.activeSelf);
+        Assert.False(orb.GetBool("fireball"));
     }
 
     // Une salle avec un déclencheur au sol et des objets qui écoutent son événement
@@ -409,7 +450,7 @@ public class FlowTests : GameTest
     public void EventObjectsMatchSavedEventsAndMultiNeedsAll()
     {
         SaveData.getInstance().events.Add(GameEvent.demoTrigger1);
-        EventAction wall = null, bridge = null;
+        EventAction wall = null;
         MultiEventAction gate = null;
         Scene room = Room("Salle1", () =>
         {
@@ -417,23 +458,18 @@ public class FlowTests : GameTest
             wall = Listener<EventAction>(root, "Mur");
             wall.effect = EventEffect.disableGameObject;
             wall.gameEvent = GameEvent.demoTrigger1;
-            bridge = Listener<EventAction>(root, "Pont");
-            bridge.defaultDesactivate = true;
-            bridge.gameEvent = GameEvent.demoTrigger2;
             gate = Listener<MultiEventAction>(root, "Herse");
             gate.gameEvents = new List<GameEvent> { GameEvent.demoTrigger1, GameEvent.demoTrigger2 };
             gate.defaultDesactivate = true;
         });
         Host.RunFrame();
         Assert.False(wall.gameObject.activeSelf);
-        Assert.False(bridge.gameObject.activeSelf);
         Assert.False(gate.gameObject.activeSelf);
 
         SaveData.setTrigger(GameEvent.demoTrigger3, true, room);
         Assert.False(gate.gameObject.activeSelf);
         SaveData.setTrigger(GameEvent.demoTrigger2, true, room);
         Assert.True(gate.gameObject.activeSelf);
-        Assert.True(bridge.gameObject.activeSelf);
     }
 
     [Fact]

@@ -469,7 +469,7 @@ public class PlayerTests : GameTest
         Input.SetButton("Fire1", true);
         Host.RunFrame();
         Assert.True(player.transform.Find("Attaque").gameObject.activeSelf);
-        Hold("Fire1", 0);
+        Input.SetButton("Fire1", false);
         Host.RunFrame();
         Assert.False(player.transform.Find("Attaque").gameObject.activeSelf);
 
@@ -530,7 +530,7 @@ public class PlayerTests : GameTest
             straight.direction = new Vector2(0, 0.5f);
         });
         Host.RunFrames(50);
-        Assert.Equal(-9.8f, mover.transform.position.x, 1);
+        Assert.Equal(-10f, mover.GetComponent<Rigidbody2D>().velocity.x);
         Assert.Equal(5f, shot.transform.position.y, 1);
     }
 

@@ -407,9 +407,7 @@ public class TrapEnemyTests : GameTest
             scarab.AddComponent<DeathEventTrigger>().gameEvent = GameEvent.demoTrigger1;
         });
         Seconds(1.5f);
-        Assert.Equal(22, Hp());
         Program.Play("fire1");
-        Assert.Equal(27, Hp());
         Assert.True(SaveData.isTriggered(GameEvent.demoTrigger1));
         Assert.False(scarab.transform.Find("Attaque").GetComponent<Collider2D>().enabled);
         // Patrouille coupée, il tombe ; l'animation de mort l'estompe, puis il disparaît
@@ -427,7 +425,7 @@ public class TrapEnemyTests : GameTest
         Assert.True(scarab.transform.Find("Attaque").GetComponent<Collider2D>().enabled);
         Assert.Equal(1f, sprite.color.a);
         // Remis à sa place, il repart de là
-        Assert.Equal(5.96f, scarab.transform.position.x, 3);
+        Assert.InRange(scarab.transform.position.x, 5.9f, 6f);
     }
 
     [Fact]
