@@ -211,23 +211,39 @@ public static class Scenes
         return arrow;
     }
 
+    // Corps d'un ennemi : tag et calque Enemy, corps physique, boîte, sprite et source de son
+    public static GameObject Enemy(GameObject parent, string name, float x, float y, float width, float height)
+    {
+        GameObject enemy = Prefabs.Child(parent, name, new Vector3(x, y, 0));
+        enemy.tag = "Enemy";
+        enemy.layer = Prefabs.ENEMY_LAYER;
+        enemy.AddComponent<Rigidbody2D>();
+        Prefabs.Box(enemy, width, height, false);
+        enemy.AddComponent<SpriteRenderer>().sprite = Prefabs.Blank(width, height);
+        enemy.AddComponent<AudioSource>();
+        return enemy;
+    }
+
+    // Coup de l'ennemi : un enfant déclencheur avec AttackScript, sur le calque Enemy
+    public static AttackScript Hitbox(GameObject enemy, float width, float height, int damage)
+    {
+        GameObject hitbox = Prefabs.Child(enemy, "Attaque", Vector3.zero);
+        hitbox.layer = Prefabs.ENEMY_LAYER;
+        Prefabs.Box(hitbox, width, height, true);
+        AttackScript attack = hitbox.AddComponent<AttackScript>();
+        attack.damage = damage;
+        return attack;
+    }
+
     /// <summary>
     /// Flying scarab: patrol, health, an attack hitbox child, and an animator whose death state
     /// disables the patrol and hides the scarab when it ends. Reset by its room.
     /// </summary>
     public static GameObject FlyingScarab(GameObject parent, float x, float y)
     {
-        GameObject scarab = Prefabs.Child(parent, "Scarabee", new Vector3(x, y, 0));
-        scarab.tag = "Enemy";
-        scarab.layer = Prefabs.ENEMY_LAYER;
-        scarab.AddComponent<Rigidbody2D>().gravityScale = 0;
-        Prefabs.Box(scarab, 0.8f, 0.6f, false);
-        scarab.AddComponent<SpriteRenderer>().sprite = Prefabs.Blank(0.8f, 0.6f);
-        scarab.AddComponent<AudioSource>();
-        GameObject hitbox = Prefabs.Child(scarab, "Attaque", Vector3.zero);
-        hitbox.layer = Prefabs.ENEMY_LAYER;
-        Prefabs.Box(hitbox, 1f, 0.8f, true);
-        hitbox.AddComponent<AttackScript>().damage = 5;
+        GameObject scarab = Enemy(parent, "Scarabee", x, y, 0.8f, 0.6f);
+        scarab.GetComponent<Rigidbody2D>().gravityScale = 0;
+        Hitbox(scarab, 1f, 0.8f, 5);
         scarab.AddComponent<FlyingPnjPatrolScript>().speed = new Vector2(2f, 0);
         scarab.AddComponent<FlyingScarabHealthScript>().maxHp = 4;
 

@@ -30,13 +30,8 @@ public class BossMapTests : GameTest
         groupAnim.AddTransition(null, "mort", AnimatorCondition.Trigger("death"));
         group.AddComponent<Animator>().controller = groupAnim;
 
-        GameObject obj = Prefabs.Child(group, "Taureau", new Vector3(24f, 2f, 0));
-        obj.tag = "Enemy";
-        obj.layer = Prefabs.ENEMY_LAYER;
-        obj.AddComponent<Rigidbody2D>().gravityScale = 0;
-        Prefabs.Box(obj, 2f, 2f, false);
-        obj.AddComponent<SpriteRenderer>().sprite = Prefabs.Blank(2f, 2f);
-        obj.AddComponent<AudioSource>();
+        GameObject obj = Scenes.Enemy(group, "Taureau", 24f, 2f, 2f, 2f);
+        obj.GetComponent<Rigidbody2D>().gravityScale = 0;
         obj.AddComponent<BullHealthScript>().maxHp = 4;
         obj.AddComponent<DeathEventTrigger>().gameEvent = GameEvent.demoDefeatBoss1;
         obj.AddComponent<DeathEventTrigger>().gameEvent = GameEvent.demoBullDoorOpen;

@@ -139,17 +139,8 @@ public class TrapEnemyTests : GameTest
     /// </summary>
     public static GameObject GroundScarab(GameObject parent, float x)
     {
-        GameObject scarab = Prefabs.Child(parent, "ScarabeeSol", new Vector3(x, 1.3f, 0));
-        scarab.tag = "Enemy";
-        scarab.layer = Prefabs.ENEMY_LAYER;
-        scarab.AddComponent<Rigidbody2D>();
-        Prefabs.Box(scarab, 0.8f, 0.6f, false);
-        scarab.AddComponent<SpriteRenderer>().sprite = Prefabs.Blank(0.8f, 0.6f);
-        scarab.AddComponent<AudioSource>();
-        GameObject hitbox = Prefabs.Child(scarab, "Attaque", Vector3.zero);
-        hitbox.layer = Prefabs.ENEMY_LAYER;
-        Prefabs.Box(hitbox, 1f, 0.8f, true);
-        hitbox.AddComponent<AttackScript>().damage = 8;
+        GameObject scarab = Scenes.Enemy(parent, "ScarabeeSol", x, 1.3f, 0.8f, 0.6f);
+        Scenes.Hitbox(scarab, 1f, 0.8f, 8);
         scarab.AddComponent<PnjPatrolScript>().speed = new Vector2(1.5f, 0);
         scarab.AddComponent<RandomPatrolScript>();
         scarab.AddComponent<GroundScarabHealthScript>().maxHp = 4;
