@@ -426,7 +426,7 @@ public class OldPlayerScript : MonoBehaviour
                 {
                     hit = Physics2D.Raycast(rigidbodyComponent.position + new Vector2(distance, 0.7f), rayDirection, 1f, mask);
                     if (hit.collider != null && hit.distance < 0.02)
-                        wallHeight = Mathf.Min(bounds.extents.y, hit.collider.bounds.max.y - hit.point.y) - Mathf.Max(-bounds.extents.y, hit.collider.bounds.min.y - hit.point.y);
+                        wallHeight = Mathf.Min(bounds.extents.y - 0.7f, hit.collider.bounds.max.y - hit.point.y) - Mathf.Max(-bounds.extents.y - 0.7f, hit.collider.bounds.min.y - hit.point.y);
 
                 }
                 else
@@ -436,7 +436,7 @@ public class OldPlayerScript : MonoBehaviour
             }
             else
             {
-                wallHeight = Mathf.Min(bounds.extents.y - 0.7f, hit.collider.bounds.max.y - hit.point.y) - Mathf.Max(-bounds.extents.y - 0.7f, hit.collider.bounds.min.y - hit.point.y);
+                wallHeight = Mathf.Min(bounds.extents.y, hit.collider.bounds.max.y - hit.point.y) - Mathf.Max(-bounds.extents.y, hit.collider.bounds.min.y - hit.point.y);
             }
             if (hit.collider != null)
             {

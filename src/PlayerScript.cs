@@ -153,7 +153,7 @@ public class PlayerScript : MonoBehaviour
             couching = !couching;
             if (couching)
             {
-                // Crouching blocks walking. canMove is only set back to true by a ground jump.
+                // Crouching blocks walking. The crouch state gives canMove back when it is left.
                 canMove = false;
                 animator.SetBool("standing", false);
                 animator.SetTrigger("couching");

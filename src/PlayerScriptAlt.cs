@@ -262,11 +262,11 @@ public class PlayerScriptAlt : MonoBehaviour
                     if (wallCheckCenter != null && wallCheckCenter.collider != null && wallCheckCenter.distance < 0.05f)
                     {
                         // wallSpan is the overlap between the player's vertical extent and the
-                        // wall's extent, measured relative to the hit point. Example: player
-                        // extents.y 1, wall top 0.5 above and bottom 3 below the hit gives
-                        // min(1,0.5)-max(-1,-3) = 1.5.
-                        wallSpan = Mathf.Min(bounds.extents.y, wallCheckCenter.collider.bounds.max.y - wallCheckCenter.point.y)
-                                    - Mathf.Max(-bounds.extents.y, wallCheckCenter.collider.bounds.min.y - wallCheckCenter.point.y);
+                        // wall's extent, measured relative to the hit point, 0.7 above the centre
+                        // here. Example: player extents.y 1, wall top 0.5 above and bottom 3 below
+                        // the hit gives min(0.3,0.5)-max(-1.7,-3) = 2.
+                        wallSpan = Mathf.Min(bounds.extents.y - 0.7f, wallCheckCenter.collider.bounds.max.y - wallCheckCenter.point.y)
+                                    - Mathf.Max(-bounds.extents.y - 0.7f, wallCheckCenter.collider.bounds.min.y - wallCheckCenter.point.y);
                     }
                 }
                 else
@@ -277,8 +277,8 @@ public class PlayerScriptAlt : MonoBehaviour
             }
             else
             {
-                wallSpan = Mathf.Min(bounds.extents.y - 0.7f, wallCheckCenter.collider.bounds.max.y - wallCheckCenter.point.y)
-                            - Mathf.Max(-bounds.extents.y - 0.7f, wallCheckCenter.collider.bounds.min.y - wallCheckCenter.point.y);
+                wallSpan = Mathf.Min(bounds.extents.y, wallCheckCenter.collider.bounds.max.y - wallCheckCenter.point.y)
+                            - Mathf.Max(-bounds.extents.y, wallCheckCenter.collider.bounds.min.y - wallCheckCenter.point.y);
             }
             if (wallCheckCenter != null && wallCheckCenter.collider != null)
             {

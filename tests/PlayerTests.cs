@@ -96,6 +96,8 @@ public class PlayerTests : GameTest
         Assert.Equal("crouch", animator.currentStateName);
         Assert.Equal(x, player.transform.position.x, 2);
         Input.SetAxis("Vertical", 0);
+        Program.Play("left:10");   // relevé, il remarche aussitôt
+        Assert.True(player.transform.position.x < x - 1f);
 
         Program.Play("jump");
         Assert.True(player.transform.position.y > 3f);
@@ -104,6 +106,17 @@ public class PlayerTests : GameTest
         Assert.Equal(1.7f, player.transform.position.y, 2);
         Assert.Equal(1, Count(player, "atterrissage"));
         Assert.Equal("idle", animator.currentStateName);
+
+        // Saut suivant : jump puis fall, un seul atterrissage, au sol
+        string states = "";
+        for (int i = 0; i < 60; i++)
+        {
+            Input.SetButton("Jump", i < 5);
+            Host.RunFrame();
+            string state = animator.currentStateName + (player.transform.position.y > 1.75f ? "" : "@sol");
+            states += states.EndsWith(state + " ") ? "" : state + " ";
+        }
+        Assert.Equal("jump@sol jump fall landing@sol idle@sol ", states);
     }
 
     [Fact]
@@ -226,7 +239,8 @@ public class PlayerTests : GameTest
     [Fact]
     public void Attack_SixRangedAimsNeedTheFireball()
     {
-        GameObject player = Spawn();
+        PnjHealthScript enemy = null;
+        GameObject player = Spawn(root => enemy = Enemy(root, 9f, 1.4f));
         Assert.Equal(Vector2.zero, Shoot(0, 0));
         SaveData.setTrigger(GameEvent.demoObtainFireball, true, player.scene);
         Host.RunFrames(20);
@@ -247,6 +261,17 @@ public class PlayerTests : GameTest
         Assert.Equal(new Vector2(-0.5f, -0.5f), Shoot(-1, -1));
         Host.RunFrames(2);
         Assert.Equal(-1, player.GetComponent<Animator>().GetInteger("distAttType"));
+
+        // Accroupi face à l'ennemi à 6 : le tir le touche, sans marcher, puis retour à "crouch"
+        Input.SetAxis("Vertical", -1);
+        Host.RunFrames(40);
+        float x = player.transform.position.x;
+        Input.SetAxis("Horizontal", 1);
+        Hold("Fire2", 1);
+        Host.RunFrames(50);
+        Assert.Equal(8, enemy.hp);
+        Assert.Equal(x, player.transform.position.x, 3);
+        Assert.Equal("crouch", player.GetComponent<Animator>().currentStateName);
     }
 
     [Fact]
@@ -442,6 +467,27 @@ public class PlayerTests : GameTest
         Input.SetAxis("Horizontal", 0);
     }
 
+    // En l'air, sans gravité, contre un mur dont le bas est à y 5.9 : saut mural s'il longe le
+    // joueur sur 0.7 au moins (centre à y 6 : 0.8), refusé en deçà (centre à y 5.8 : 0.6)
+    private static void ShortWallJump(GameObject player, string jump)
+    {
+        Scenes.Solid(new GameObject("Suspendu"), "Mur", 22f, 10.9f, 1f, 10f);
+        Rigidbody2D body = player.GetComponent<Rigidbody2D>();
+        body.gravityScale = 0;
+        foreach (float y in new[] { 6f, 5.8f })
+        {
+            player.transform.position = new Vector3(20f, y, 0);
+            body.velocity = Vector2.zero;
+            Input.SetAxis("Horizontal", 1);
+            Host.RunFrames(30);
+            Hold(jump, 1);
+            Host.RunFrames(2);
+            Assert.Equal(y == 6f, body.velocity.x < 0);
+            Input.SetAxis("Horizontal", 0);
+            Host.RunFrames(20);
+        }
+    }
+
     [Fact]
     public void OldPlayerScript_WalksJumpsAttacksPausesAndWallJumps()
     {
@@ -474,6 +520,7 @@ public class PlayerTests : GameTest
         Assert.False(player.transform.Find("Attaque").gameObject.activeSelf);
 
         WallJump(player, "Jump");
+        ShortWallJump(player, "Jump");
 
         Hold("Cancel", 1);
         Assert.Equal(0f, Time.timeScale);
@@ -513,6 +560,7 @@ public class PlayerTests : GameTest
         Host.RunFrames(60);
 
         WallJump(player, "Fire1");
+        ShortWallJump(player, "Fire1");
     }
 
     [Fact]

@@ -119,10 +119,12 @@ public static class Prefabs
         controller.AddTransition("entree", "idle");
         controller.AddState("idle", 1f, true);
         controller.AddState("walk", 0.6f, true).behaviours.Add(new PlayerWalkBehaviour { walkSound = new AudioClip("pas") });
-        controller.AddState("crouch", 1f, true);
-        controller.AddState("jump", 0.4f);
-        controller.AddState("fall", 1f, true);
-        controller.AddState("landing", 0.1f, false, "PJNS");
+        // Accroupi : la marche est bloquée tant que l'état joue
+        controller.AddState("crouch", 1f, true).behaviours.Add(new MoveBlockBehaviour());
+        // PJNS : les états qui finissent sur "landed"
+        controller.AddState("jump", 0.4f, false, "PJNS");
+        controller.AddState("fall", 1f, true, "PJNS");
+        controller.AddState("landing", 0.1f);
         foreach (string attack in new string[] { "attack", "crouchAttack", "jumpAttack" })
         {
             AnimatorState state = controller.AddState(attack, 0.3f, false, attack == "jumpAttack" ? "PJA" : null);
@@ -134,9 +136,11 @@ public static class Prefabs
         AnimatorState distAttack = controller.AddState("distAttack", 0.3f);
         distAttack.behaviours.Add(new DistAttackBehaviour());
         distAttack.behaviours.Add(new AttackEndBehaviour());
+        // Tir accroupi (type 5) : la marche reste bloquée et il revient à "crouch", comme l'attaque accroupie
+        controller.AddState("crouchDistAttack", 0.3f).behaviours.AddRange(new StateMachineBehaviour[] { new DistAttackBehaviour(), new AttackEndBehaviour(), new MoveBlockBehaviour() });
         for (int type = 0; type <= 5; type++)
         {
-            controller.AddTransition(null, "distAttack", AnimatorCondition.Int("distAttType", type));
+            controller.AddTransition(null, type == 5 ? "crouchDistAttack" : "distAttack", AnimatorCondition.Int("distAttType", type));
         }
 
         controller.AddTransition("idle", "walk", AnimatorCondition.Bool("walking", true));
@@ -155,6 +159,7 @@ public static class Prefabs
         controller.AddTransition("crouchAttack", "crouch", AnimatorCondition.End());
         controller.AddTransition("jumpAttack", "fall", AnimatorCondition.End());
         controller.AddTransition("distAttack", "idle", AnimatorCondition.End());
+        controller.AddTransition("crouchDistAttack", "crouch", AnimatorCondition.End());
         return controller;
     }
 

@@ -269,7 +269,7 @@ namespace UnityEngine
             return Math.Min(maxA, maxB) - Math.Max(minA, minB);
         }
 
-        // One fixed step: gravity and moves, push-out of dynamic bodies, resting contacts, trigger enters.
+        // One fixed step: trigger overlaps, gravity and moves, push-out of dynamic bodies, resting contacts, trigger enters.
         internal static void Step(float dt)
         {
             List<Rigidbody2D> bodies = new List<Rigidbody2D>();
@@ -281,6 +281,28 @@ namespace UnityEngine
             {
                 c.contacts.Clear();
                 owner[c] = c.attachedRigidbody;
+            }
+
+            // Trigger enters: pairs with a trigger, a rigidbody on one side, that start to overlap, found at
+            // the positions the bodies start the step from (as Unity); sent once the bodies have moved.
+            HashSet<(long, long)> now = new HashSet<(long, long)>();
+            List<(Collider2D, Collider2D)> enters = new List<(Collider2D, Collider2D)>();
+            for (int i = 0; i < colliders.Count; i++)
+            {
+                Collider2D a = colliders[i];
+                for (int j = i + 1; j < colliders.Count; j++)
+                {
+                    Collider2D b = colliders[j];
+                    if (!a.isTrigger && !b.isTrigger) continue;
+                    Rigidbody2D ra = owner[a], rbB = owner[b];
+                    if ((ra == null && rbB == null) || ra == rbB) continue;
+                    var key = Key(a, b);
+                    if (ignored.Contains(key)) continue;
+                    Bounds ba = a.bounds, bb = b.bounds;
+                    if (Overlap(ba.min.x, ba.max.x, bb.min.x, bb.max.x) <= -Skin || Overlap(ba.min.y, ba.max.y, bb.min.y, bb.max.y) <= -Skin) continue;
+                    now.Add(key);
+                    if (!overlapping.Contains(key)) enters.Add((a, b));
+                }
             }
 
             // Gravity, then kinematic bodies move; dynamic bodies move one axis at a time and back out
@@ -340,26 +362,6 @@ namespace UnityEngine
                 }
             }
 
-            // Trigger enters: pairs with a trigger, a rigidbody on one side, that start to overlap.
-            HashSet<(long, long)> now = new HashSet<(long, long)>();
-            List<(Collider2D, Collider2D)> enters = new List<(Collider2D, Collider2D)>();
-            for (int i = 0; i < colliders.Count; i++)
-            {
-                Collider2D a = colliders[i];
-                for (int j = i + 1; j < colliders.Count; j++)
-                {
-                    Collider2D b = colliders[j];
-                    if (!a.isTrigger && !b.isTrigger) continue;
-                    Rigidbody2D ra = owner[a], rbB = owner[b];
-                    if ((ra == null && rbB == null) || ra == rbB) continue;
-                    var key = Key(a, b);
-                    if (ignored.Contains(key)) continue;
-                    Bounds ba = a.bounds, bb = b.bounds;
-                    if (Overlap(ba.min.x, ba.max.x, bb.min.x, bb.max.x) <= -Skin || Overlap(ba.min.y, ba.max.y, bb.min.y, bb.max.y) <= -Skin) continue;
-                    now.Add(key);
-                    if (!overlapping.Contains(key)) enters.Add((a, b));
-                }
-            }
             overlapping = now;
             foreach ((Collider2D a, Collider2D b) in enters)
             {
