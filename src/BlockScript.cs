@@ -26,6 +26,8 @@ public class BlockScript : ResettableBehaviour
 	public override void OnReset()
 	{
 		state = 0;
+		body.isKinematic = true;
+		body.velocity = Vector2.zero;
 		animator.SetBool("chute",false);
 		animator.SetBool("brise",false);
 		animator.SetBool("detruit",false);

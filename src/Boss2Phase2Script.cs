@@ -24,12 +24,12 @@ public class Boss2Phase2Script : EventTriggerBehaviour, ScriptEndListener {
     private void FixedUpdate() {
         if(transform.childCount > 0) {
             cooldown -= Time.deltaTime;
-            if(cooldown <= 0) {
+            if(remainCount > transform.childCount) {
+                selectedIndex = -1;
                 remainCount = transform.childCount;
                 cooldown = frequency;
                 Reveal();
-            } else if(remainCount > transform.childCount) {
-                selectedIndex = -1;
+            } else if(cooldown <= 0) {
                 remainCount = transform.childCount;
                 cooldown = frequency;
                 Reveal();
@@ -64,7 +64,7 @@ public class Boss2Phase2Script : EventTriggerBehaviour, ScriptEndListener {
         int newIndex;
         do {
             newIndex = Random.Range(0, transform.childCount);
-        } while(newIndex == selectedIndex && newIndex == transform.childCount);
+        } while(newIndex == selectedIndex && transform.childCount > 1);
         // The index is negative on the first reveal and after a loss, when there is nothing to
         // hide.
         if(selectedIndex >= 0) {

@@ -14,7 +14,8 @@ public class EventAnimation : MonoBehaviour
     private Animator animator;
 
     /// <summary>
-    /// The animator is fetched here, and TriggerEvent uses it as stored.
+    /// The animator is fetched here, and TriggerEvent uses it as stored (none before the first
+    /// enable: the event is then skipped, and taken here from the save when the object is shown).
     /// </summary>
     void OnEnable()
     {
@@ -36,7 +37,7 @@ public class EventAnimation : MonoBehaviour
 
     public void TriggerEvent(GameEvent gameEvent)
     {
-        if (gameEvent == this.gameEvent)
+        if (gameEvent == this.gameEvent && animator != null)
         {
             animator.SetBool(animParam, enable);
         }

@@ -9,6 +9,7 @@ public class FlyingScarabHealthScript : PnjHealthScript
     public override void OnReset()
     {
         base.OnReset();
+        OnObjectDestroyEnd();
         // Patrol is re-enabled on reset, as it may have been turned off during the death.
         var damageRecord = GetComponent<FlyingPnjPatrolScript>();
         damageRecord.enabled = true;

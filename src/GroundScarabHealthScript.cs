@@ -8,6 +8,7 @@ public class GroundScarabHealthScript : PnjHealthScript
     public override void OnReset()
     {
         base.OnReset();
+        OnObjectDestroyEnd();
         var patrolScript = GetComponent<PnjPatrolScript>();
         patrolScript.enabled = true;
         var randomScript = GetComponent<RandomPatrolScript>();

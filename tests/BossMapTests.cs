@@ -318,8 +318,22 @@ public class BossMapTests : GameTest
         Assert.True(phase2.GetComponent<Boss2Phase2Script>().enabled);
         Assert.True(boss.Find("ElecBall").Find("Pattern P2").GetComponent<PatternManager>().enabled);
 
+        // chaque bascule (101 pas) montre un autre point ; le dernier enfant brisé un pas avant la
+        // bascule : un autre est montré
+        Transform last = phase2.GetChild(2);
+        WeakPointHealthScript point = null;
+        for (int frame = 0, since = 0; frame < 600; frame++, since++)
+        {
+            if (since == 99 && point.transform == last) point.Damage(2, Player());
+            Host.RunFrame();
+            WeakPointHealthScript now = phase2.GetComponentInChildren<WeakPointHealthScript>();
+            if (now != point) { point = now; since = -1; }
+            Assert.True(since < 100);
+        }
+        Assert.True(last == null);
+
         // points faibles un à la fois ; tous brisés : le boss meurt et l'écran de victoire s'affiche
-        for (int broken = 0; broken < 3; broken++)
+        for (int broken = 0; broken < 2; broken++)
         {
             List<WeakPointHealthScript> shown = phase2.GetComponentsInChildren<WeakPointHealthScript>().ToList();
             Assert.Single(shown);

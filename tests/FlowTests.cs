@@ -387,10 +387,13 @@ public class FlowTests : GameTest
     public void TouchedTriggerSetsEventAndSceneListenersReact()
     {
         EventAction shown = null, hidden = null;
+        EventAnimation anim = null;
         Animator door = null;
         GameObject trigger = null;
         Room("Salle1", () =>
         {
+            // grille cachée au départ (OnEnable jamais appelé), avant les autres écouteurs
+            anim = Listener<EventAnimation>(new GameObject("Grilles"), "Grille");
             GameObject root = Scenes.RoomRoot("Salle1", null);
             trigger = Prefabs.Child(root, "Dalle", new Vector3(8f, 1.5f, 0));
             Prefabs.Box(trigger, 1f, 1f, true);
@@ -399,7 +402,6 @@ public class FlowTests : GameTest
             shown.defaultDesactivate = true;
             hidden = Listener<EventAction>(root, "Mur");
             hidden.effect = EventEffect.disableGameObject;
-            EventAnimation anim = Listener<EventAnimation>(root, "Grille");
             anim.animParam = "ouverte";
             anim.enable = true;
             door = anim.gameObject.AddComponent<Animator>();
@@ -410,6 +412,7 @@ public class FlowTests : GameTest
             {
                 listener.GetType().GetField("gameEvent").SetValue(listener, GameEvent.demoTrigger1);
             }
+            anim.gameObject.SetActive(false);
         });
         Host.RunFrame();
         Assert.False(shown.gameObject.activeSelf);
@@ -418,8 +421,10 @@ public class FlowTests : GameTest
         Assert.Equal(new[] { GameEvent.demoTrigger1 }, SaveData.getInstance().events);
         Assert.True(shown.gameObject.activeSelf);
         Assert.False(hidden.gameObject.activeSelf);
-        Assert.True(door.GetBool("ouverte"));
         Assert.Equal("theme_boss", Music().clip.name);
+        // montrée, la grille prend l'événement enregistré
+        anim.gameObject.SetActive(true);
+        Assert.True(door.GetBool("ouverte"));
     }
 
     [Fact]

@@ -185,6 +185,13 @@ public class TrapEnemyTests : GameTest
     {
         BlockScript block = null;
         PlayIn(root => block = FallingBlock(root, 3f, 6f));
+        // Salle quittée en pleine chute : au retour le bloc est en place et tremble avant de tomber
+        Seconds(0.6f);
+        Assert.Equal(2, block.state);
+        Go("Salle1");
+        Go("Salle3");
+        Seconds(0.2f);
+        Assert.Equal(6f, block.transform.position.y);
         Seconds(1.5f);
         Assert.Equal(3, block.state);
         Assert.False(block.gameObject.activeSelf);
@@ -221,6 +228,13 @@ public class TrapEnemyTests : GameTest
         Assert.Equal(27, Hp());
         Seconds(0.5f);
         Assert.False(scarab.activeSelf);
+        // Tué puis salle quittée pendant sa mort : son coup revient au retour
+        Go("Salle1");
+        Go("Salle3");
+        scarab.GetComponent<GroundScarabHealthScript>().Damage(2, Player());
+        Go("Salle1");
+        Go("Salle3");
+        Assert.True(scarab.transform.Find("Attaque").GetComponent<Collider2D>().enabled);
     }
 
     [Fact]
@@ -417,6 +431,15 @@ public class TrapEnemyTests : GameTest
         Assert.Equal(1f, sprite.color.a);
         // Remis à sa place, il repart de là
         Assert.InRange(scarab.transform.position.x, 5.9f, 6f);
+        // Tué de nouveau, salle quittée pendant sa mort : il revient entier aussi
+        Seconds(1.5f);
+        Program.Play("fire1");
+        Assert.False(scarab.GetComponent<Collider2D>().enabled);
+        Go("Salle1");
+        Go("Salle3");
+        Assert.True(scarab.GetComponent<Collider2D>().enabled);
+        Assert.True(scarab.transform.Find("Attaque").GetComponent<Collider2D>().enabled);
+        Assert.Equal(0f, scarab.GetComponent<Rigidbody2D>().gravityScale);
     }
 
     [Fact]
