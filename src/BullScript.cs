@@ -90,9 +90,10 @@ public class BullScript : MonoBehaviour {
                 // si joueur trop loin du taureau -> saut
                 if(playerTransform != null) {
                     float distanceX = playerTransform.position.x - transform.position.x;
-                    // Only a player at least 2.5 units to the right starts a jump. Without an
-                    // animator, jumpState stays 0.
-                    if(distanceX >= 2.5f) {
+                    // Only a player at least 2.5 units to the right starts a jump, and only away
+                    // from startPosition.x (a jump there has no length). Without an animator,
+                    // jumpState stays 0.
+                    if(distanceX >= 2.5f && transform.localPosition.x != startPosition.x) {
                         if(animator != null) {
                             jumpState = 1;
                             animator.SetTrigger("jump");

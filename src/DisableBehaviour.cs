@@ -26,13 +26,13 @@ public class DisableBehaviour : StateMachineBehaviour
     override public void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
         // The object is deactivated before the scripts are re-enabled, so their OnEnable runs only
-        // when the object is next activated.
+        // when the object is next activated; inactive objects are searched too for that reason.
         animator.gameObject.SetActive(false);
 
         MonoBehaviour script;
         foreach (string scriptName in scriptsName)
         {
-            script = (MonoBehaviour) animator.gameObject.GetComponentInChildren(System.Type.GetType(scriptName));
+            script = (MonoBehaviour) animator.gameObject.GetComponentInChildren(System.Type.GetType(scriptName), true);
             if (script != null)
             {
                 script.enabled = true;

@@ -15,7 +15,7 @@ public class GlobalParam
     /// <summary>
     /// Creates the single instance on the first call and returns that same one afterwards.
     /// </summary>
-    public GlobalParam getInstance()
+    public static GlobalParam getInstance()
     {
         if (instance == null)
         {

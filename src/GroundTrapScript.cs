@@ -34,7 +34,7 @@ public class GroundTrapScript : ResettableBehaviour
 		trapActivated = 0;
 		if(spikeScript != null)
 		{
-			spikeScript.Reset();
+			spikeScript.ResetSpike();
 		}
     }
 

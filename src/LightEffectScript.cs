@@ -38,6 +38,7 @@ public class LightEffectScript : MonoBehaviour
     private SharedData data;
     private float startTime;    // début du temps de transition vu opaque/invisible
     private List<SpriteRenderer> npcs;
+    private Coroutine stayInRedLight;
 
     void Awake()
     {
@@ -128,10 +129,12 @@ public class LightEffectScript : MonoBehaviour
             {
                 if (isInRedLightNext)
                 {
-                    StartCoroutine(StayInRedLight());
+                    stayInRedLight = StartCoroutine(StayInRedLight());
                 }
                 else
                 {
+                    // La boucle de l'entrée s'arrête, sinon elle reprendrait au retour dans la lumière
+                    StopCoroutine(stayInRedLight);
                     StartCoroutine(ExitRedLight());
                 }
             }

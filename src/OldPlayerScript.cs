@@ -199,8 +199,9 @@ public class OldPlayerScript : MonoBehaviour
         GroundedVerification(bounds);
         WallVerification(bounds);
 
-        // Cleared after each physics step so input from Update applies only once.
-        movement = new Vector2(0, 0);
+        // The jump is cleared after each physics step so it applies only once; the walk set by
+        // Update stays for the next steps until Update runs again.
+        movement = new Vector2(movement.x, 0);
     }
 
     void OnDestroy()

@@ -93,8 +93,8 @@ public class PlayerScript : MonoBehaviour
         // While the victory pause is set, neither Cancel nor Map input can change the pause state.
         if (!victoryPaused)
         {
-            // Cancel is ignored while the map is held open, so the two pause screens cannot
-            // overlap.
+            // Cancel is ignored while the map is held open, and Map while the pause menu is open,
+            // so the two pause screens cannot overlap.
             if (Input.GetButtonDown("Cancel") && !mapPaused)
             {
                 paused = !paused;
@@ -109,7 +109,7 @@ public class PlayerScript : MonoBehaviour
                     Resume();
                 }
             }
-            else if (Input.GetButtonDown("Map"))
+            else if (Input.GetButtonDown("Map") && !paused)
             {
                 paused = true;
                 mapPaused = true;
@@ -119,7 +119,7 @@ public class PlayerScript : MonoBehaviour
                 GameObject mapCamera = GameObject.FindWithTag("GeneMapCamera");
                 mapCamera.GetComponent<Camera>().enabled = true;
             }
-            else if (Input.GetButtonUp("Map"))
+            else if (Input.GetButtonUp("Map") && mapPaused)
             {
                 mapPaused = false;
                 GameObject mapCamera = GameObject.FindWithTag("GeneMapCamera");

@@ -127,9 +127,8 @@ public class RoomMapScript : MonoBehaviour {
     }
 
     public bool RemoveTile(Vector3 position) {
-        // Keys use float division, so they only match the integer "i,j" keys when the position is
-        // a multiple of 4.
-        string key = (position.x < 0 ? position.x / 4 - 1 : position.x / 4) + "," + (position.y < 0 ? position.y / 4 - 1 : position.y / 4);
+        // Keys use integer division by 4, as RemoveTiles does, to match the "i,j" tile keys.
+        string key = (position.x < 0 ? (int)position.x / 4 - 1 : (int)position.x / 4) + "," + (position.y < 0 ? (int)position.y / 4 - 1 : (int)position.y / 4);
         GameObject tuile;
         bool isAllCleared = false;
 

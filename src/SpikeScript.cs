@@ -117,7 +117,7 @@ public class SpikeScript : MonoBehaviour
 		}
 	}
 	
-	public void Reset()
+	public void ResetSpike()
 	{
 		state = 0;	
 		gameObject.SetActive(false);

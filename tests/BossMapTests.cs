@@ -151,8 +151,10 @@ public class BossMapTests : GameTest
     public void PlayerFarRightStartsTheJumpCycle()
     {
         BullScript bull = BullRoom();
-        Host.RunFrames(160);
+        // Loin à droite dès le début : pas de saut vers sa propre place, la course d'abord
         Player().transform.position = new Vector3(30f, 1.7f, 0);
+        Host.RunFrames(90);
+        Assert.Equal(24f, bull.transform.localPosition.x);
         List<int> cycle = new List<int> { bull.jumpState };
         float top = 0;
         int flight = 0;

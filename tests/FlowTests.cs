@@ -220,6 +220,10 @@ public class FlowTests : GameTest
         Assert.False(GameObject.FindWithTag("GeneMapCamera").GetComponent<Camera>().enabled);
 
         Program.Play("cancel");
+        // Sur le menu de pause, la carte ne s'ouvre pas et la relâcher ne reprend pas le jeu
+        Program.Play("map");
+        Assert.Equal(0f, Time.timeScale);
+        Assert.NotNull(GameObject.FindWithTag("PauseLayout"));
         Program.Play("reload");
         Assert.Equal("Salle3", Room());
         Assert.Equal(1f, Time.timeScale);

@@ -358,6 +358,16 @@ public class PlayerTests : GameTest
         player.transform.position = new Vector3(30f, 1.7f, 0);
         Host.RunFrames(250);
         Assert.Equal(16, health.hp);
+
+        // Sorti puis revenu avant le premier coup : un coup par seconde depuis le retour, pas deux
+        effect.redLightExitDotFrequency = 0;
+        player.transform.position = new Vector3(12f, 1.7f, 0);
+        Host.RunFrames(25);
+        player.transform.position = new Vector3(30f, 1.7f, 0);
+        Host.RunFrames(10);
+        player.transform.position = new Vector3(12f, 1.7f, 0);
+        Host.RunFrames(110);
+        Assert.Equal(12, health.hp);
     }
 
     [Fact]
@@ -446,7 +456,8 @@ public class PlayerTests : GameTest
         return player;
     }
 
-    // Contre le mur à droite, saut puis saut mural : repoussé à gauche, commande bloquée 10 pas
+    // Contre le mur à droite, saut puis saut mural : repoussé à gauche, commande bloquée 10 pas,
+    // puis la droite tenue tout du long reprend
     private static void WallJump(GameObject player, string jump)
     {
         Rigidbody2D body = player.GetComponent<Rigidbody2D>();
@@ -456,13 +467,10 @@ public class PlayerTests : GameTest
         Hold(jump, 10);
         Host.RunFrames(2);
         Hold(jump, 1);
-        Input.SetAxis("Horizontal", 0);
         Host.RunFrames(5);
         Assert.Equal(-6f, body.velocity.x, 2);
         Assert.True(player.transform.right.x < 0);
-        Host.RunFrames(6);
-        Input.SetAxis("Horizontal", 1);
-        Host.RunFrames(2);
+        Host.RunFrames(8);
         Assert.Equal(6f, body.velocity.x, 2);
         Input.SetAxis("Horizontal", 0);
     }
@@ -504,6 +512,13 @@ public class PlayerTests : GameTest
         Input.SetAxis("Horizontal", 0.01f);
         Host.RunFrames(5);
         Assert.Equal(3f, player.transform.position.x, 3);
+        // Deux pas physiques par image : la marche, lue dès la 2e image, vaut pour les deux
+        Host.frameTime = 0.04f;
+        Input.SetAxis("Horizontal", 1);
+        Host.RunFrames(6);
+        Input.SetAxis("Horizontal", 0);
+        Host.frameTime = 0.02f;
+        Assert.Equal(4.2f, player.transform.position.x, 2);
         Hold("Jump", 25);
         Host.RunFrame();
         Assert.True(player.transform.position.y > 3.5f && body.velocity.y < 0);

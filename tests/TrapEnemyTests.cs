@@ -146,7 +146,7 @@ public class TrapEnemyTests : GameTest
         scarab.AddComponent<GroundScarabHealthScript>().maxHp = 4;
         AnimatorController controller = new AnimatorController();
         controller.AddState("marche", 1f, true);
-        controller.AddState("mort", 0.5f).behaviours.Add(new DisableBehaviour { scriptsName = new List<string> { "PnjPatrolScript", "RandomPatrolScript" } });
+        controller.AddState("mort", 0.5f).behaviours.Add(new DisableBehaviour { scriptsName = new List<string> { "PnjPatrolScript", "RandomPatrolScript", "AttackScript" } });
         controller.AddTransition(null, "mort", AnimatorCondition.Trigger("death"));
         controller.AddTransition("mort", "marche", AnimatorCondition.End());
         scarab.AddComponent<Animator>().controller = controller;
@@ -228,6 +228,7 @@ public class TrapEnemyTests : GameTest
         Assert.Equal(27, Hp());
         Seconds(0.5f);
         Assert.False(scarab.activeSelf);
+        Assert.True(scarab.GetComponentInChildren<AttackScript>(true).enabled);
         // Tué puis salle quittée pendant sa mort : son coup revient au retour
         Go("Salle1");
         Go("Salle3");

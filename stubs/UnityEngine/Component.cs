@@ -70,6 +70,11 @@ namespace UnityEngine
             }
             return Engine.StartCoroutine(this, routine);
         }
+
+        public void StopCoroutine(Coroutine routine)
+        {
+            if (routine != null) routine.done = true;
+        }
     }
 
     public sealed class Coroutine

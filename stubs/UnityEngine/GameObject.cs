@@ -119,11 +119,13 @@ namespace UnityEngine
             return list.Count > 0 ? list[0] : default(T);
         }
 
-        public Component GetComponentInChildren(Type type)
+        public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
+
+        public Component GetComponentInChildren(Type type, bool includeInactive)
         {
             if (type == null) return null;
             List<Component> list = new List<Component>();
-            Collect(this, false, false, list, true);
+            Collect(this, includeInactive, false, list, true);
             foreach (Component c in list)
                 if (type.IsInstanceOfType(c)) return c;
             return null;

@@ -33,6 +33,7 @@ namespace UnityEngine
             Cursor.lockState = CursorLockMode.None;
             Random.rng = new System.Random(12345);
             frameCount = 0;
+            frameTime = 0.02f;
             fixedAccumulator = 0;
         }
 
