@@ -85,7 +85,8 @@ public class PlayerScriptAlt : MonoBehaviour
         {
             OnJumpButtonTrigger(inputX, inputY);
         }
-        // While locked no input is taken, so the direction held when the lock ends counts as a change.
+        // While locked no input is taken, so the direction held when the lock ends counts as a
+        // change.
         previousInputX = horizMovLocked == 0 ? inputX : 0;
     }
 
