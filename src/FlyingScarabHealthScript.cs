@@ -11,8 +11,8 @@ public class FlyingScarabHealthScript : PnjHealthScript
         base.OnReset();
         OnObjectDestroyEnd();
         // Patrol is re-enabled on reset, as it may have been turned off during the death.
-        var damageRecord = GetComponent<FlyingPnjPatrolScript>();
-        damageRecord.enabled = true;
+        var patrolScript = GetComponent<FlyingPnjPatrolScript>();
+        patrolScript.enabled = true;
     }
     public override void OnPnjDestroy(GameObject inflictedBy, Rigidbody2D body)
     {

@@ -77,10 +77,10 @@ public class PauseScript : MenuBehaviour {
         // The player is flagged destroyed so AutoSpawnScript creates a fresh one on respawn.
         GameObject player = GameObject.FindWithTag("Player");
         if (player != null) {
-            PlayerScript script2 = player.GetComponent<PlayerScript>();
-            script2.destroyed = true;
+            PlayerScript playerScript = player.GetComponent<PlayerScript>();
+            playerScript.destroyed = true;
             // Resume is called so the game does not stay paused after the restart.
-            script2.Resume();
+            playerScript.Resume();
         }
 
         // Cache la scène précédente et affiche la prochaine
