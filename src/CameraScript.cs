@@ -101,11 +101,11 @@ public class CameraScript : MonoBehaviour {
                 if (roomMap != null) {
                     // Converted to room-local coordinates because map tiles are keyed relative to
                     // the room origin.
-                    Vector3 position2 = transform.position - mapPosition;
+                    Vector3 roomPosition = transform.position - mapPosition;
 
                     // The rectangle passed is the full visible area: camera centre minus half
                     // extents, size twice the extents.
-                    roomMap.RemoveTiles(new Vector3(position2.x - horzExtent, position2.y - vertExtent, 0), new Vector3(horzExtent * 2, vertExtent * 2, 0));
+                    roomMap.RemoveTiles(new Vector3(roomPosition.x - horzExtent, roomPosition.y - vertExtent, 0), new Vector3(horzExtent * 2, vertExtent * 2, 0));
                 }
             }
         }
@@ -135,11 +135,11 @@ public class CameraScript : MonoBehaviour {
     // Switch the visibility of debug area
     public void SwitchDebugVisible() {
         if (cam != null) {
-            int previousState = LayerMask.GetMask("Debug");
-            if ((cam.cullingMask & previousState) == 0) {
-                cam.cullingMask |= previousState;
+            int debugMask = LayerMask.GetMask("Debug");
+            if ((cam.cullingMask & debugMask) == 0) {
+                cam.cullingMask |= debugMask;
             } else {
-                cam.cullingMask &= ~previousState;
+                cam.cullingMask &= ~debugMask;
             }
         }
     }
@@ -147,11 +147,11 @@ public class CameraScript : MonoBehaviour {
     // Switch the visibility of release area
     public void SwitchReleaseVisible() {
         if (cam != null) {
-            int previousState = LayerMask.GetMask("Release");
-            if ((cam.cullingMask & previousState) == 0) {
-                cam.cullingMask |= previousState;
+            int releaseMask = LayerMask.GetMask("Release");
+            if ((cam.cullingMask & releaseMask) == 0) {
+                cam.cullingMask |= releaseMask;
             } else {
-                cam.cullingMask &= ~previousState;
+                cam.cullingMask &= ~releaseMask;
             }
         }
     }
