@@ -88,12 +88,11 @@ public class RoomMapScript : MonoBehaviour {
             // Ajoute des cubes en ligne colonne
             int i = 0;
             int j = 0;
-            // Tiles are 4 units apart starting 2 units in, centred on 4x4 cells; the loop variable
-            // y runs on extents.x and is used as the local x coordinate, and i counts those
-            // columns.
-            for (int y = (int)-bounds.x + 2; y < bounds.x; y += 4) {
+            // Tiles are 4 units apart starting 2 units in, centred on 4x4 cells; i counts the
+            // columns along x and j the rows along y.
+            for (int x = (int)-bounds.x + 2; x < bounds.x; x += 4) {
                 j = 0;
-                for (int x = (int)-bounds.y + 2; x < bounds.y; x += 4) {
+                for (int y = (int)-bounds.y + 2; y < bounds.y; y += 4) {
                     key = i + "," + j;
 
                     // On a revisited room, cells already stored in data.cases are skipped so
@@ -104,7 +103,7 @@ public class RoomMapScript : MonoBehaviour {
                         foreach (Vector4 zone in noMaskZones) {
                             // Each zone is (x, y, width, height) in local units; a tile centred
                             // strictly inside one gets no mask.
-                            if (y > zone.x && x > zone.y && y < zone.x + zone.z && x < zone.y + zone.w) {
+                            if (x > zone.x && y > zone.y && x < zone.x + zone.z && y < zone.y + zone.w) {
                                 isInside = false;
                                 break;
                             }
@@ -114,7 +113,7 @@ public class RoomMapScript : MonoBehaviour {
                             // Création des masques
                             tuile = Instantiate(maskPrefab);
                             tuile.transform.parent = gameObject.transform;
-                            tuile.transform.localPosition = new Vector3(y, x, tuile.transform.localPosition.z);
+                            tuile.transform.localPosition = new Vector3(x, y, tuile.transform.localPosition.z);
                             tuiles.Add(key, tuile);
                         }
                     }
