@@ -197,19 +197,19 @@ public class PlayerScriptAlt : MonoBehaviour
         {
             // Rays are cast from 1 unit below the body position. A hit counts as ground only
             // within 0.05 of that start. Offsets of ±0.2 cover the sides.
-            RaycastHit2D groundCheckCenter = Physics2D.Raycast(body.position + new Vector2(0, -1), Vector2.down, 1f);
-            if (groundCheckCenter != null && groundCheckCenter.collider == null || groundCheckCenter.distance >= 0.05f)
+            RaycastHit2D groundCheck = Physics2D.Raycast(body.position + new Vector2(0, -1), Vector2.down, 1f);
+            if (groundCheck != null && groundCheck.collider == null || groundCheck.distance >= 0.05f)
             {
-                groundCheckCenter = Physics2D.Raycast(body.position + new Vector2(-0.2f, -1), Vector2.down, 1f);
-                if (groundCheckCenter != null && groundCheckCenter.collider == null || groundCheckCenter.distance >= 0.05f)
+                groundCheck = Physics2D.Raycast(body.position + new Vector2(-0.2f, -1), Vector2.down, 1f);
+                if (groundCheck != null && groundCheck.collider == null || groundCheck.distance >= 0.05f)
                 {
-                    groundCheckCenter = Physics2D.Raycast(body.position + new Vector2(0.2f, -1), Vector2.down, 1f);
+                    groundCheck = Physics2D.Raycast(body.position + new Vector2(0.2f, -1), Vector2.down, 1f);
                 }
             }
-            if (groundCheckCenter != null && groundCheckCenter.collider != null)
+            if (groundCheck != null && groundCheck.collider != null)
             {
-                Debug.DrawLine(groundCheckCenter.transform.position, groundCheckCenter.point);
-                if (groundCheckCenter.distance < 0.05f)
+                Debug.DrawLine(groundCheck.transform.position, groundCheck.point);
+                if (groundCheck.distance < 0.05f)
                 {
                     grounded = true;
                     canDbleJump = true;
@@ -253,38 +253,38 @@ public class PlayerScriptAlt : MonoBehaviour
         {
             // Rays start just outside the collider's side, at heights 0, -0.7 and +0.7. They are
             // tried in that order until one touches within 0.05.
-            RaycastHit2D wallCheckCenter = Physics2D.Raycast(body.position + new Vector2(wallDist, 0), direction, 1f);
+            RaycastHit2D wallCheck = Physics2D.Raycast(body.position + new Vector2(wallDist, 0), direction, 1f);
             float wallSpan = 0;
-            if (wallCheckCenter != null && wallCheckCenter.collider == null || wallCheckCenter.distance >= 0.05f)
+            if (wallCheck != null && wallCheck.collider == null || wallCheck.distance >= 0.05f)
             {
-                wallCheckCenter = Physics2D.Raycast(body.position + new Vector2(wallDist, -0.7f), direction, 1f);
-                if (wallCheckCenter != null && wallCheckCenter.collider == null || wallCheckCenter.distance >= 0.05f)
+                wallCheck = Physics2D.Raycast(body.position + new Vector2(wallDist, -0.7f), direction, 1f);
+                if (wallCheck != null && wallCheck.collider == null || wallCheck.distance >= 0.05f)
                 {
-                    wallCheckCenter = Physics2D.Raycast(body.position + new Vector2(wallDist, 0.7f), direction, 1f);
-                    if (wallCheckCenter != null && wallCheckCenter.collider != null && wallCheckCenter.distance < 0.05f)
+                    wallCheck = Physics2D.Raycast(body.position + new Vector2(wallDist, 0.7f), direction, 1f);
+                    if (wallCheck != null && wallCheck.collider != null && wallCheck.distance < 0.05f)
                     {
                         // wallSpan is the overlap between the player's vertical extent and the
                         // wall's extent, measured relative to the hit point, 0.7 above the centre
                         // here. Example: player extents.y 1, wall top 0.5 above and bottom 3 below
                         // the hit gives min(0.3,0.5)-max(-1.7,-3) = 2.
-                        wallSpan = Mathf.Min(bounds.extents.y - 0.7f, wallCheckCenter.collider.bounds.max.y - wallCheckCenter.point.y)
-                                    - Mathf.Max(-bounds.extents.y - 0.7f, wallCheckCenter.collider.bounds.min.y - wallCheckCenter.point.y);
+                        wallSpan = Mathf.Min(bounds.extents.y - 0.7f, wallCheck.collider.bounds.max.y - wallCheck.point.y)
+                                    - Mathf.Max(-bounds.extents.y - 0.7f, wallCheck.collider.bounds.min.y - wallCheck.point.y);
                     }
                 }
                 else
                 {
-                    wallSpan = Mathf.Min(bounds.extents.y + 0.7f, wallCheckCenter.collider.bounds.max.y - wallCheckCenter.point.y)
-                                - Mathf.Max(-bounds.extents.y + 0.7f, wallCheckCenter.collider.bounds.min.y - wallCheckCenter.point.y);
+                    wallSpan = Mathf.Min(bounds.extents.y + 0.7f, wallCheck.collider.bounds.max.y - wallCheck.point.y)
+                                - Mathf.Max(-bounds.extents.y + 0.7f, wallCheck.collider.bounds.min.y - wallCheck.point.y);
                 }
             }
             else
             {
-                wallSpan = Mathf.Min(bounds.extents.y, wallCheckCenter.collider.bounds.max.y - wallCheckCenter.point.y)
-                            - Mathf.Max(-bounds.extents.y, wallCheckCenter.collider.bounds.min.y - wallCheckCenter.point.y);
+                wallSpan = Mathf.Min(bounds.extents.y, wallCheck.collider.bounds.max.y - wallCheck.point.y)
+                            - Mathf.Max(-bounds.extents.y, wallCheck.collider.bounds.min.y - wallCheck.point.y);
             }
-            if (wallCheckCenter != null && wallCheckCenter.collider != null)
+            if (wallCheck != null && wallCheck.collider != null)
             {
-                Debug.DrawLine(wallCheckCenter.transform.position, wallCheckCenter.point);
+                Debug.DrawLine(wallCheck.transform.position, wallCheck.point);
                 if (wallSpan >= 0.7f)
                 {
                     canWallJump = true;
