@@ -48,7 +48,7 @@ public class BallSpawnerScript : ResettableBehaviour
         if (state == 0)
         {
             //détection sous sol
-            RaycastHit2D hit = CollDetector.hit(transform.position, bounds, detectionLength, 2, LayerMask.GetMask("Player"), false, 0.2f);
+            RaycastHit2D hit = CollDetector.hit(transform.position, bounds, detectionLength, CollDetector.DOWN, LayerMask.GetMask("Player"), false, 0.2f);
             if (hit.collider != null && hit.collider.gameObject.CompareTag("Player"))
             {
                 animator.SetTrigger("spawn");

@@ -58,7 +58,7 @@ public class BlockScript : ResettableBehaviour
 		{
 			// bounds were captured in Awake; this is valid because detection runs only while the
 			// block is still in place.
-			RaycastHit2D hit = CollDetector.hit((Vector2) transform.position, bounds, detectionLength, 2, LayerMask.GetMask("Player", "Enemy"), true, 0.3f);
+			RaycastHit2D hit = CollDetector.hit(transform.position, bounds, detectionLength, CollDetector.DOWN, LayerMask.GetMask("Player", "Enemy"), true, 0.3f);
 			if(hit != null && hit.collider != null && hit.collider.gameObject.CompareTag("Player"))
 			{
 				animator.SetTrigger("sort");

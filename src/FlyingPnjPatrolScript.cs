@@ -32,9 +32,8 @@ public class FlyingPnjPatrolScript : PnjPatrolBehaviour {
         if(!lockPatrol) {
             Bounds bounds = GetComponent<Collider2D>().bounds;
 
-            int mask = LayerMask.GetMask("Player", "Enemy");
             // Player and Enemy colliders are not treated as walls.
-            int layerMask = ~mask; // selectionne tout ses autres calques qui ne sont pas Player ou Enemy
+            int layerMask = ~LayerMask.GetMask("Player", "Enemy"); // selectionne tout ses autres calques qui ne sont pas Player ou Enemy
 
             DetectDirectionChange();
             cooldown -= Time.deltaTime;
@@ -44,8 +43,7 @@ public class FlyingPnjPatrolScript : PnjPatrolBehaviour {
                 cooldown = maxTime;
             } else {
                 Vector2 futureMove = NextMove();
-                Vector2 velocity = new Vector2(futureMove.x, 0);
-                RaycastHit2D hit = CollDetector.hitWall(rigidbodyComponent.position, bounds, velocity.x < 0 ? -velocity.x : velocity.x,
+                RaycastHit2D hit = CollDetector.hitWall(rigidbodyComponent.position, bounds, futureMove.x < 0 ? -futureMove.x : futureMove.x,
                     goToRight, layerMask);
                 if(hit != null && hit.collider != null) {
                     goToRight = !goToRight;

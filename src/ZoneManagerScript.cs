@@ -83,7 +83,7 @@ public class ZoneManagerScript : MonoBehaviour {
             // Met à jour le chargement
             if (bar != null) {
                 // Progress is scenes loaded over expected; e.g. 3 of 12 gives 0.25.
-                bar.UpdateSize((float)scenes.Count / (float)scenesName.Count);
+                bar.UpdateSize((float)scenes.Count / scenesName.Count);
             }
 
             // Si toutes les scènes sont chargées
