@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// J18 (taureau), J19 (second boss) et J23 (carte) : salles construites comme celles de l'exemple.
+/// Le taureau, le second boss et la carte : salles construites comme celles de l'exemple.
 /// </summary>
 public class BossMapTests : GameTest
 {

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Traps and enemies (J13 to J17) in a Salle3 rebuilt with them, inside Zone_Demo with the player.
+/// Traps and enemies in a Salle3 rebuilt with them, inside Zone_Demo with the player.
 /// </summary>
 public class TrapEnemyTests : GameTest
 {
