@@ -57,11 +57,11 @@ public class Boss2HealthScript : HealthBehaviour, ScriptEndListener
         GetComponentInChildren<SpriteRenderer>().color = new Color(0.625f, 0.625f, 0.625f);
 
         // Stop battle patterns
-        GameObject ball = transform.parent.Find("ElecBall").Find("Pattern P1").gameObject;
-        if (ball != null)
+        GameObject p1Pattern = transform.parent.Find("ElecBall").Find("Pattern P1").gameObject;
+        if (p1Pattern != null)
         {
-            ball.GetComponent<PatternManager>().enabled = false;
-            PatternBehaviour[] patterns = ball.GetComponents<PatternBehaviour>();
+            p1Pattern.GetComponent<PatternManager>().enabled = false;
+            PatternBehaviour[] patterns = p1Pattern.GetComponents<PatternBehaviour>();
             foreach (PatternBehaviour pattern in patterns)
             {
                 pattern.enabled = false;
@@ -79,8 +79,8 @@ public class Boss2HealthScript : HealthBehaviour, ScriptEndListener
     // Launch the second part of the fight.
     public void OnScriptEnd()
     {
-        GameObject ball = transform.parent.Find("ElecBall").Find("Pattern P2").gameObject;
-        ball.GetComponent<PatternManager>().enabled = true;
+        GameObject p2Pattern = transform.parent.Find("ElecBall").Find("Pattern P2").gameObject;
+        p2Pattern.GetComponent<PatternManager>().enabled = true;
 
         GameObject boss = transform.parent.Find("Phase2").gameObject;
         boss.GetComponent<Boss2Phase2Script>().enabled = true;
