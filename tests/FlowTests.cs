@@ -228,6 +228,13 @@ public class FlowTests : GameTest
         Assert.Equal("Salle3", Room());
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal(3f, Player().transform.position.x);
+        // Contre le mur de Salle3, là où passent les portes de Salle1 et Salle2 : on repart de Salle1
+        Program.Play("right:300");
+        Program.Play("cancel");
+        Program.Play("restart");
+        Assert.Equal("Salle1", Room());
+        Assert.Equal(3f, Player().transform.position.x);
+        Assert.DoesNotContain(Debug.messages, message => message.StartsWith("Exception"));
         Program.Play("cancel");
         Program.Play("quit");
         Assert.True(Application.quitRequested);

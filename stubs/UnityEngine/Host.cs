@@ -71,6 +71,9 @@ namespace UnityEngine
 
         public static void RunFrame()
         {
+            // Destroys asked between frames (by a click, by an object the host placed) are done first,
+            // as at the end of the last frame: in the engine such calls come inside a frame.
+            Engine.ProcessDestroys();
             frameCount++;
             Input.BeginFrame();
             float scaled = frameTime * Time.timeScale;
